@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Util;
 
 using DroneAlert.Services;
-using Android.Bluetooth;
 
 namespace DroneAlert
 { 

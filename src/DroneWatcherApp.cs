@@ -15,11 +15,7 @@ using Plugin.CurrentActivity;
 using AuditApp.Android;
 using Android.Locations;
 using Android.Support.V4.Content;
-using Android.Support.V4.Widget;
 
-using Android.Database;
-using Android.Database.Sqlite;
-using AuditApp.Common;
 
 using Android.Graphics;
 using Android.Support.Design.Widget;
@@ -29,9 +25,7 @@ using Plugin.InAppBilling;
 using DroneAlert.com.dortenia.dw;
 using System.Net.NetworkInformation;
 using static Android.Telephony.TelephonyManager;
-using Android.Text;
 
-using Android.Icu.Util;
 using System.Security.Cryptography;
 
 namespace DroneAlert

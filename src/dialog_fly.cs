@@ -8,8 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using System.Collections.Generic;
-using Android.Text;
-using Android.Text.Style;
 using Android.Graphics;
 using Android.Util;
 using Util = Android.Util;

@@ -20,7 +20,6 @@ using Android.Locations;
 using Android.Gms.Common.Apis;
 using static Android.Gms.Common.Apis.GoogleApiClient;
 using Android.Runtime;
-using Android.Gms.Ads.Identifier;
 using System.Security.Cryptography;
 using System.Text;
 

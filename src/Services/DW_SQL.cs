@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
-using Android.Database.Sqlite;
 using Android.Content;
 using Android.Locations;
 using Android.OS;
 using Android.Runtime;
-using Android.Telecom;
 using Android.Util;
-using AuditApp.Android.Services;
 
 namespace DroneAlert.Services
 {

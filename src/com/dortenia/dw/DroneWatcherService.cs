@@ -67,7 +67,7 @@ namespace DroneAlert.com.dortenia.dw {
         
         /// <remarks/>
         public DroneWatcherService() {
-            this.Url = "https://dw4.service.example/dw_ws/dronewatcher_v480.asmx";
+            this.Url = System.Environment.GetEnvironmentVariable("DW_WS_URL") ?? "https://dw4.service.example/dw_ws/dronewatcher_v480.asmx";
             if ((this.IsLocalFileSystemWebService(this.Url) == true)) {
                 this.UseDefaultCredentials = true;
                 this.useDefaultCredentialsSetExplicitly = false;
