@@ -226,6 +226,7 @@ namespace DroneAlert
                 var json_text = prefs.GetString("textNumbers", null);
 
                 mStopAskingOpt = prefs.GetBoolean("askOpt", false);
+                ignoreList = new List<string>(prefs.GetString("ignoreString", "").Split(new[] { '*' }, StringSplitOptions.RemoveEmptyEntries));
 
 
                 if (checkmute == "True")
@@ -623,10 +624,25 @@ namespace DroneAlert
 
 
 
+        VerificationReceiver verificationReceiver;
+
+        /// <summary>
+        /// "start" listens for the owner's reply to the verification text (once), "stop" ends it.
+        /// </summary>
         public void VerificationBroadCastReceiver(string action)
         {
             try
             {
+                if (action == "start" && verificationReceiver == null)
+                {
+                    verificationReceiver = new VerificationReceiver();
+                    RegisterReceiver(verificationReceiver, new IntentFilter(Android.Provider.Telephony.Sms.Intents.SmsReceivedAction));
+                }
+                else if (action == "stop" && verificationReceiver != null)
+                {
+                    UnregisterReceiver(verificationReceiver);
+                    verificationReceiver = null;
+                }
             }
             catch (System.Exception ex)
             {
@@ -634,6 +650,27 @@ namespace DroneAlert
                
             }
 
+        }
+
+        /// <summary>
+        /// Hands each reply to the server's Register_Verification; when the server knew the
+        /// number, VerifiedCheck tells the user whether the drone was verified or denied.
+        /// </summary>
+        class VerificationReceiver : BroadcastReceiver
+        {
+            public override void OnReceive(Context context, Intent intent)
+            {
+                DroneWatcherApp _app = (DroneWatcherApp)Android.App.Application.Context;
+                foreach (var sms in Android.Provider.Telephony.Sms.Intents.GetMessagesFromIntent(intent))
+                {
+                    string answer = sms.MessageBody.Trim().ToLower();
+                    string result = _app.WS_string(new string[] { "Register_Verification", _app.EncryptString(sms.OriginatingAddress), _app.EncryptString(_app.mDeviceId), answer });
+                    if (result == "success")
+                    {
+                        _app.VerifiedCheck(answer == "yes" ? "verified" : "denied");
+                    }
+                }
+            }
         }
 
         public bool NotifyVerify(string title, string message, int notificationId)

@@ -281,6 +281,9 @@ namespace DroneAlert
                 }
 
                 Init_Purchases();
+
+                // offer the battery-optimisation setting until "don't ask again" is saved
+                if (!_app.mStopAskingOpt) { new dialog_optimize().Show(FragmentManager.BeginTransaction(), "optimize"); }
             }
             catch (Exception ex)
             {
@@ -411,7 +414,7 @@ namespace DroneAlert
                 prefEditor.PutInt("iSound", _app.mISound);
                 prefEditor.PutBoolean("ask", _app.mStopAsking);
 
-                prefEditor.PutString("deviceid", _app.mDeviceId);
+                prefEditor.PutString("deviceID", _app.mDeviceId);
 
                 prefEditor.Commit();
             }
@@ -1017,8 +1020,7 @@ namespace DroneAlert
                 {
                     try  // mute or unmute
                     {
-                        // _selectedPos is used as the row index here, not the clicked position
-                        // passed to DroneInfo_dialog.
+                        // _selectedPos is the row tapped in DroneInfo_dialog.
                         string ssid = _dronelist[_selectedPos].SSID;
                         bool bmute = true;
 
@@ -1354,6 +1356,7 @@ namespace DroneAlert
                     // drone info dialog
 
                     string detectiontype = "wifi";
+                    _selectedPos = itemClickEventArgs.Position;
                     // Row data is taken from the clicked position. Each detection type stores its
                     // name and phone in a different field layout.
                     string bssid = _dronelist[itemClickEventArgs.Position].BSSID;
@@ -1593,7 +1596,7 @@ namespace DroneAlert
                     var snackbar = Snackbar.Make(rootLayout, "DW uses the phone state to stop the alert while phone is in use.", Snackbar.LengthIndefinite)
                     .SetAction("OK", (v) =>
                     {
-                        RequestPermissions(_app.Permissions, 1);
+                        RequestPermissions(_app.Permissions, RequestLocationId);
                     });
                     snackbar.Show();
                 }
@@ -1624,8 +1627,7 @@ namespace DroneAlert
         {
             try
             {
-                // Only request code 0 is handled here. Results for code 1, requested from the
-                // phone-state snackbar, get no action in this method.
+                // Every permission request in this activity uses RequestLocationId.
                 if (requestCode == RequestLocationId)
                 {
                     // Only the first grant result is checked. The location service is told to

@@ -257,13 +257,12 @@ namespace DroneAlert
 
                         }
                     }
-                    // When the drone is missing from the latest detections the text is reset, but
-                    // these assignments run off the UI thread and sText is not written to the view
-                    // here.
+                    // When the drone is missing from the latest detections the text is reset on the
+                    // UI thread.
                     if (!isitthere)
                     {
                         sText = GetString(Resource.String.droneinfodevice) + GetString(Resource.String.visual) + "\n" + GetString(Resource.String.droneinfomodel) + GetString(Resource.String.visual) + "\n" + GetString(Resource.String.droneinfodistance) + GetString(Resource.String.visual);
-                        mSignalBar.Progress = 0;
+                        Activity.RunOnUiThread(() => { droneinfo.Text = sText; mSignalBar.Progress = 0; });
                     }
                 }
                 catch(System.Exception ex)
@@ -301,11 +300,12 @@ namespace DroneAlert
             this.Dismiss();
         }
         /// <summary>
-        /// Returns a fixed "10 meters" whatever the signal.
+        /// Distance from the signal by the free-space path loss of a 2.4 GHz (2437 MHz) Wi-Fi
+        /// signal, so a stronger signal reads nearer: -40 dBm is about 1 meter, -80 about 98.
         /// </summary>
         private string CalcDistance(int iSig)
         {
-            return System.Convert.ToString(10m) + " meters";
+            return System.Convert.ToString(Math.Round((decimal)Math.Pow(10, (27.55 - 20 * Math.Log10(2437) + Math.Abs(iSig)) / 20), 1)) + " meters";
         }
         #endregion
     }

@@ -759,9 +759,9 @@ namespace DroneAlert {
         {
             try
             {                
-                // The message text is built here but is not passed anywhere. The method returns
-                // true unless this line throws.
+                // The owner's phone gets the text by SMS; the method returns true unless sending throws.
                 string sText = "Register drone " + drone + " to " + phone + " reply yes to accept";
+                Android.Telephony.SmsManager.Default.SendTextMessage(phone, null, sText, null, null);
                 return true;
             }
             catch(Exception err)

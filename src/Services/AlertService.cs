@@ -1989,7 +1989,7 @@ namespace DroneAlert.Services
             try
             {
                 //THIS IS ONLY REQUIRED TO CREATE A CONNECTION
-                var hubConnection = new HubConnection("https://hub.example/dw_signalr/", "clientId=" + _app.mDeviceId);
+                var hubConnection = new HubConnection(System.Environment.GetEnvironmentVariable("DW_HUB_URL") ?? "https://hub.example/dw_signalr/", "clientId=" + _app.mDeviceId);
 
                 //set the hubproxy to the current hubfunctions method.  in this case ChatHub
                 var chatHubProxyService = hubConnection.CreateHubProxy("ChatHub");
@@ -2129,7 +2129,7 @@ namespace DroneAlert.Services
                                 chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
 
                                 string string1 = msg_desc.Substring(msg_desc.IndexOf(":") + 1, msg_desc.Length - (msg_desc.IndexOf(":") + 1));
-                                string1 = string1.Substring(0, string1.IndexOf(":") - 1);
+                                string1 = string1.Substring(0, string1.IndexOf(":"));
                                     string alertstring = sender_desc + " " + GetString(Resource.String.AlertDetected) + " " + string1 + " " + DateTime.Now;
                                     NotifyMessage("DroneWatcher", alertstring, 1);
                                     
