@@ -362,15 +362,13 @@ namespace Android.Driver
         /// <summary>Waits until the UI thread has had nothing to do for a moment.</summary>
         public void Settle(int quietMs = 300, int maxMs = 8000) { Ui.WaitIdle(quietMs, maxMs); }
 
-        /// <summary>Waits up to the given seconds for a printed line or screen line that holds the text.</summary>
-        public bool WaitFor(string text, double seconds)
+        /// <summary>Waits up to the given seconds for a line printed after line number "from", or on the screen, that holds the text.</summary>
+        public bool WaitFor(string text, double seconds, int from = 0)
         {
             var end = DateTime.Now.AddSeconds(seconds);
-            int seen = 0;
             while (DateTime.Now < end)
             {
-                var printed = Lines;
-                if (printed.Skip(seen).Any(l => l.Contains(text)) || Screen().Contains(text)) return true;
+                if (Lines.Skip(from).Any(l => l.Contains(text)) || Screen().Contains(text)) return true;
                 Thread.Sleep(200);
             }
             return false;

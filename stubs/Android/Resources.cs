@@ -25,7 +25,7 @@ namespace Android.Driver
 
         public Res(Assembly app)
         {
-            folder = Path.GetDirectoryName(app.Location);
+            folder = Path.GetDirectoryName(new Uri(app.CodeBase).LocalPath); // the build output, also when the assembly is shadow-copied
             var resource = app.GetTypes().First(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
             foreach (var kind in resource.GetNestedTypes())
             {
