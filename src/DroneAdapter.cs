@@ -50,7 +50,9 @@ namespace DroneAlert
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            return TextRow.GetView(context, convertView, parent, this[position].DisplayName);
+            View view = convertView ?? context.LayoutInflater.Inflate(Android.Resource.Layout.SimpleListItem1, parent, false);
+            view.FindViewById<TextView>(Android.Resource.Id.Text1).Text = this[position].DisplayName;
+            return view;
         }
     }
 }

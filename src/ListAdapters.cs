@@ -17,35 +17,23 @@ namespace DroneAlert
     }
 
     /// <summary>
-    /// The one way every list adapter here shows a row: the framework's one-line row with the text
-    /// in Text1, reusing convertView when the list hands one back.
+    /// A list of items shown one a row in the framework's one-line row (text in Text1), in the
+    /// order of the list, so a click position indexes the caller's list too.
     /// </summary>
-    static class TextRow
-    {
-        public static View GetView(Activity context, View convertView, ViewGroup parent, string text)
-        {
-            View view = convertView ?? context.LayoutInflater.Inflate(Android.Resource.Layout.SimpleListItem1, parent, false);
-            view.FindViewById<TextView>(Android.Resource.Id.Text1).Text = text;
-            return view;
-        }
-    }
-
-    /// <summary>
-    /// A list of TableItem, one Heading a row, in the order of the list, so a click position
-    /// indexes the caller's list too.
-    /// </summary>
-    public class TableItemAdapter : BaseAdapter<TableItem>
+    public class TextListAdapter<T> : BaseAdapter<T>
     {
         Activity context;
-        List<TableItem> items;
+        List<T> items;
+        System.Func<T, string> text;
 
-        public TableItemAdapter(Activity context, List<TableItem> items) : base()
+        public TextListAdapter(Activity context, List<T> items, System.Func<T, string> text) : base()
         {
             this.context = context;
             this.items = items;
+            this.text = text;
         }
 
-        public override TableItem this[int position]
+        public override T this[int position]
         {
             get { return items[position]; }
         }
@@ -62,7 +50,19 @@ namespace DroneAlert
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            return TextRow.GetView(context, convertView, parent, items[position].Heading);
+            View view = convertView ?? context.LayoutInflater.Inflate(Android.Resource.Layout.SimpleListItem1, parent, false);
+            view.FindViewById<TextView>(Android.Resource.Id.Text1).Text = text(items[position]);
+            return view;
+        }
+    }
+
+    /// <summary>
+    /// TableItems, one Heading a row.
+    /// </summary>
+    public class TableItemAdapter : TextListAdapter<TableItem>
+    {
+        public TableItemAdapter(Activity context, List<TableItem> items) : base(context, items, item => item.Heading)
+        {
         }
     }
 
@@ -94,35 +94,10 @@ namespace DroneAlert
     /// A plain list of strings, one a row. GetItem is BaseAdapter&lt;string&gt;'s, which hands back
     /// this[position], so ListView.GetItemAtPosition(n).ToString() is row n's text.
     /// </summary>
-    public class MyListViewAdapter : BaseAdapter<string>
+    public class MyListViewAdapter : TextListAdapter<string>
     {
-        Activity context;
-        List<string> items;
-
-        public MyListViewAdapter(Activity context, List<string> items) : base()
+        public MyListViewAdapter(Activity context, List<string> items) : base(context, items, item => item)
         {
-            this.context = context;
-            this.items = items;
-        }
-
-        public override string this[int position]
-        {
-            get { return items[position]; }
-        }
-
-        public override int Count
-        {
-            get { return items.Count; }
-        }
-
-        public override long GetItemId(int position)
-        {
-            return position;
-        }
-
-        public override View GetView(int position, View convertView, ViewGroup parent)
-        {
-            return TextRow.GetView(context, convertView, parent, items[position]);
         }
     }
 }
