@@ -799,6 +799,11 @@ namespace DroneAlert.Services
                             }
 
                         }
+                        else
+                        {
+                            // no row matched: not a drone, whatever the network before it was
+                            bdronecheck = false;
+                        }
 
                     }
                     else
