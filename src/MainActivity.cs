@@ -1638,7 +1638,7 @@ namespace DroneAlert
                         _app.bPermission = true;
                         App.SendDroneServiceMessage(new OnGroupsSignalRArgs("group", "device", "start location service", "member"));
                     }
-                    _app.OnGoingNotification();
+                    if (_app.OnGoingNotification()) { ((NotificationManager)GetSystemService(NotificationService)).Notify(64, _app.ongoing); }
                 }
             }
             catch (Exception ex)
