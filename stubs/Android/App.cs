@@ -51,8 +51,6 @@ namespace Android.App
 
         public virtual void OnTerminate() { }
 
-        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { }
-
         public void UnregisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { }
 
         public interface IActivityLifecycleCallbacks

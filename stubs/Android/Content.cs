@@ -22,7 +22,6 @@ namespace Android.Content
         public const string PowerService = "power";
         public const string VibratorService = "vibrator";
         public const string TelephonyService = "phone";
-        public const string LocationService = "location";
 
         protected Context() { }
 
@@ -46,7 +45,7 @@ namespace Android.Content
                 case PowerService: return new OS.PowerManager();
                 case VibratorService: return new OS.Vibrator();
                 case TelephonyService: return new Telephony.TelephonyManager();
-                case LocationService: return new Locations.LocationManager();
+                case "location": return new Locations.LocationManager();
                 default: return null;
             }
         }

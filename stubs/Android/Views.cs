@@ -15,9 +15,8 @@ namespace Android.Views
 
     public class View : Java.Lang.Object
     {
-        public View(Context context) { Context = context; }
+        public View(Context context) { }
 
-        public Context Context { get; private set; }
         public int Id { get; set; }
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
