@@ -772,6 +772,7 @@ namespace DroneAlert.Services
                                     {
                                         cts.Cancel();
                                         StopForeGroundService();
+                                        break;
                                     }
 
                             if (_app.mAppVersion == "pro" && bPro == false)

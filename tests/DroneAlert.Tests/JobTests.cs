@@ -225,18 +225,24 @@ namespace DroneAlert.Tests
                 Assert.DoesNotContain("dialog_stopservice", s);
                 Assert.Contains("| Stop detection |", s);
 
+                p.Do("menu Vibrate", "wifi Phantom3-7001 60:60:1f:70:00:01 -45");
+                Assert.True(p.WaitFor("    0: Drone1"), p.Phone.Screen());
                 int m = p.Mark;
                 p.Run("menu Stop detection");
                 s = p.Run("tap btnStopService");
+                int stopped = p.Mark;
                 Saw(p, "toast: Drone alerts are not active", m);
                 Has(s, "TextView scanText: Drone alerts off", "    0: Not scanning for drones", "| Start detection |");
                 Assert.False(p.App.mService);
+                // a scan's time on, the drone still in range: no alert, and the status stays off
+                Thread.Sleep(12000);
+                Has(p.Phone.Screen(), "TextView scanText: Drone alerts off");
+                Assert.Equal(0, Count(p, "vibrate:", stopped) + Count(p, "sound:", stopped));
 
                 Assert.Contains("--- dialog dialog_startservice", p.Run("menu Start detection"));
                 s = p.Run("tap btnStartService");
                 Has(s, "TextView scanText: Scanning for drones", "| Stop detection |");
-                p.Do("wifi Phantom3-7001 60:60:1f:70:00:01 -45");
-                Assert.True(p.WaitFor("    0: Drone1"), p.Phone.Screen());
+                Assert.True(p.WaitFor("    0: Drone1", 30, stopped), p.Phone.Screen());
                 Assert.True(p.App.mService);
             }
         }
