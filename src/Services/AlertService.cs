@@ -26,7 +26,7 @@ using System.Text;
 namespace DroneAlert.Services
 {
     // You have to explicitly give the service a name different from the main activity, else it will try to instantiate the main activity as well.
-    [Service(IsolatedProcess = true, Exported = true, Name = "com.dronewatcher.dronewatcher.AlertService")]
+    [Service(Exported = true, Name = "com.dronewatcher.dronewatcher.AlertService")]
 
     public class AlertService : Service, IConnectionCallbacks, IOnConnectionFailedListener, Android.Gms.Location.ILocationListener
     {
@@ -176,6 +176,7 @@ namespace DroneAlert.Services
         private bool bAnyDrones = false;
        
         private bool bThreadRunning = false;
+        private Android.OS.PowerManager.WakeLock mWakeLock;
        
         private int batperc = 0;
      
@@ -568,6 +569,8 @@ namespace DroneAlert.Services
                     _player.Stop();
                     _player.Release();
                 }
+                mWakeLock?.Release();
+                telephonyManager.Listen(phoneStateListener, PhoneStateListenerFlags.None);
                
                 _app.mService = false;
                 mService(this, new OnServiceChangeArgs(false));
@@ -714,8 +717,11 @@ namespace DroneAlert.Services
 
 
                 Android.OS.PowerManager powerManager = (Android.OS.PowerManager)GetSystemService(Context.PowerService);
-                Android.OS.PowerManager.WakeLock mWakeLock = powerManager.NewWakeLock(Android.OS.WakeLockFlags.Partial, "My WakeLock Tag");
-                mWakeLock.Acquire();
+                if (mWakeLock == null)
+                {
+                    mWakeLock = powerManager.NewWakeLock(Android.OS.WakeLockFlags.Partial, "My WakeLock Tag");
+                    mWakeLock.Acquire();
+                }
 
                 WifiManager wifiManager = (WifiManager)GetSystemService(Context.WifiService);
                 WifiManager wifiMan = (WifiManager)GetSystemService (WifiService);
@@ -753,6 +759,7 @@ namespace DroneAlert.Services
                             if (intdate.Hour == 0 && bDailyRefresh == false)
                             {
                                 dw_sql.iSetLists = 1;
+                                bDailyRefresh = true;
 
                             }
                             else
@@ -818,7 +825,7 @@ namespace DroneAlert.Services
                                 iHeartBeat = 1;
 
                             }
-                            else if (batperc <= 49 && batperc >= 21)
+                            else if (batperc <= 50 && batperc >= 21)
                             {
                                 if (iHeartBeat == 1)
                                 {
@@ -945,35 +952,38 @@ namespace DroneAlert.Services
                             
                             if (_GroupDrone != null)
                             {
-                                int j = 0;
-                                bool temp = false;
-                                foreach (DroneEntry drone  in _GroupDrone)
+                                lock (_GroupDrone)
                                 {
-                                    if (!checkIgnoreList(drone.SSID))
+                                    int j = 0;
+                                    bool temp = false;
+                                    foreach (DroneEntry drone  in _GroupDrone)
                                     {
-                                        var dtlist = _GroupDroneDate[j];
-                                        var dtMakeLess = DateTime.Now;
-                                        dtMakeLess = dtMakeLess.AddSeconds(-30);
-
-
-                                        if (dtlist >= dtMakeLess)
+                                        if (!checkIgnoreList(drone.SSID))
                                         {
-                                            DetectedDroneList.Add(drone);
-                                            if (!bNoise)
-                                            {
-                                                bNoise = CheckNoise(drone.SSID);
-                                            }
+                                            var dtlist = _GroupDroneDate[j];
+                                            var dtMakeLess = DateTime.Now;
+                                            dtMakeLess = dtMakeLess.AddSeconds(-30);
 
-                                            bAnyDrones = true;
-                                            temp = true;
+
+                                            if (dtlist >= dtMakeLess)
+                                            {
+                                                DetectedDroneList.Add(drone);
+                                                if (!bNoise)
+                                                {
+                                                    bNoise = CheckNoise(drone.SSID);
+                                                }
+
+                                                bAnyDrones = true;
+                                                temp = true;
+                                            }
                                         }
+                                        j++;
                                     }
-                                    j++;
-                                }
-                                if (temp == false)
-                                {
-                                    _GroupDroneDate.Clear();
-                                    _GroupDrone.Clear();
+                                    if (temp == false)
+                                    {
+                                        _GroupDroneDate.Clear();
+                                        _GroupDrone.Clear();
+                                    }
                                 }
 
                             }
@@ -1285,7 +1295,7 @@ namespace DroneAlert.Services
                             }
                             else
                             {
-                                return false;
+                                continue;
                             }
 
 
@@ -1335,7 +1345,7 @@ namespace DroneAlert.Services
                             }
                             else
                             {
-                                return false;
+                                continue;
                             }}
                     }
                 }
@@ -1561,11 +1571,13 @@ namespace DroneAlert.Services
                         }
                         else
                         {
+                            _player.Release();
                             _player.Dispose();
                             _player = new MediaPlayer();
                         }
 
                         _player.Reset();
+                        _player.Release();
                         if (_app.mISound == 0)
                         {
                             _player = MediaPlayer.Create(this, Resource.Raw.drone_scout);
@@ -2080,98 +2092,101 @@ namespace DroneAlert.Services
                         {
                             _GroupDroneDate = new List<DateTime>();
                         }
-                        foreach (DroneEntry drone  in _GroupDrone)
+                        lock (_GroupDrone)
                         {
-                            if (drone.SSID == sender)
+                            foreach (DroneEntry drone  in _GroupDrone)
                             {
-                                guniqueDrone = false;
-                            }
-                        }
-
-                        if (guniqueDrone)
-                        {
-
-
-                            if (msg == "detection" && deviceid_desc != _app.mDeviceId)
-                            {
-
-                                bool bNewSSIDFound = true;
-                                newsignal = int.Parse(newsignaltext);
-
-                                foreach (DroneEntry drone in _GroupDrone)
+                                if (drone.SSID == sender)
                                 {
-                                    if(drone.SSID == sender_desc)
+                                    guniqueDrone = false;
+                                }
+                            }
+
+                            if (guniqueDrone)
+                            {
+
+
+                                if (msg == "detection" && deviceid_desc != _app.mDeviceId)
+                                {
+
+                                    bool bNewSSIDFound = true;
+                                    newsignal = int.Parse(newsignaltext);
+
+                                    foreach (DroneEntry drone in _GroupDrone)
                                     {
-                                        if(drone.ModelName == newssid){
+                                        if(drone.SSID == sender_desc)
+                                        {
+                                            if(drone.ModelName == newssid){
 
-                                            bNewSSIDFound = false;
+                                                bNewSSIDFound = false;
 
 
+                                            }
                                         }
                                     }
-                                }
 
 
-                                if (bNewSSIDFound)
-                                {
+                                    if (bNewSSIDFound)
+                                    {
 
-                                        _GroupDrone.Add(new DroneEntry
-                                        {
-                                            BSSID = newloc,
-                                            SSID = sender_desc,
-                                            Make = "Detection",
-                                            ModelName = newssid,
-                                            Signal = newsignal
-                                        });
-                                        _GroupDroneDate.Add(DateTime.Now);
+                                            _GroupDrone.Add(new DroneEntry
+                                            {
+                                                BSSID = newloc,
+                                                SSID = sender_desc,
+                                                Make = "Detection",
+                                                ModelName = newssid,
+                                                Signal = newsignal
+                                            });
+                                            _GroupDroneDate.Add(DateTime.Now);
 
-                                }
+                                    }
 
-                                chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
+                                    chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
 
-                                string string1 = msg_desc.Substring(msg_desc.IndexOf(":") + 1, msg_desc.Length - (msg_desc.IndexOf(":") + 1));
-                                string1 = string1.Substring(0, string1.IndexOf(":"));
-                                    string alertstring = sender_desc + " " + GetString(Resource.String.AlertDetected) + " " + string1 + " " + DateTime.Now;
-                                    NotifyMessage("DroneWatcher", alertstring, 1);
+                                    string string1 = msg_desc.Substring(msg_desc.IndexOf(":") + 1, msg_desc.Length - (msg_desc.IndexOf(":") + 1));
+                                    string1 = string1.Substring(0, string1.IndexOf(":"));
+                                        string alertstring = sender_desc + " " + GetString(Resource.String.AlertDetected) + " " + string1 + " " + DateTime.Now;
+                                        NotifyMessage("DroneWatcher", alertstring, 1);
                                     
-                            }
-                            else if ( msg == "visual"  && deviceid_desc != _app.mDeviceId)
-                            {
-                                _GroupDrone.Add(new DroneEntry
+                                }
+                                else if ( msg == "visual"  && deviceid_desc != _app.mDeviceId)
                                 {
-                                    BSSID = group_desc,
-                                    SSID = sender_desc,
-                                    Make = "Visual",
-                                    ModelName = newssid,
-                                    Signal = 999
-                                });
-                                _GroupDroneDate.Add(DateTime.Now);
+                                    _GroupDrone.Add(new DroneEntry
+                                    {
+                                        BSSID = group_desc,
+                                        SSID = sender_desc,
+                                        Make = "Visual",
+                                        ModelName = newssid,
+                                        Signal = 999
+                                    });
+                                    _GroupDroneDate.Add(DateTime.Now);
                                 
-                                chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
+                                    chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
 
-                               string alertstring = group_desc + " " + sender_desc + " " + TranslateMsg(msg_desc) + " at " + DateTime.Now;
-                                NotifyMessage("DroneWatcher", alertstring, 1);
+                                   string alertstring = group_desc + " " + sender_desc + " " + TranslateMsg(msg_desc) + " at " + DateTime.Now;
+                                    NotifyMessage("DroneWatcher", alertstring, 1);
                                 
-                            }
-                            else if (msg == "registered")
-                            {
+                                }
+                                else if (msg == "registered")
+                                {
                                
-                                _GroupDrone.Add(new DroneEntry
-                                {
-                                    BSSID = msg + ":" + words[1] + ":" + words[2],
-                                    SSID = words[3],
-                                    Make = words[4],
-                                    ModelName = words[5],
-                                    Signal = 999
-                                });
-                                _GroupDroneDate.Add(DateTime.Now);
+                                    _GroupDrone.Add(new DroneEntry
+                                    {
+                                        BSSID = msg + ":" + words[1] + ":" + words[2],
+                                        SSID = words[3],
+                                        Make = words[4],
+                                        ModelName = words[5],
+                                        Signal = 999
+                                    });
+                                    _GroupDroneDate.Add(DateTime.Now);
                                 
-                                 chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
+                                     chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
 
-                                string alertstring = group_desc + " " + sender_desc + " " + TranslateMsg(msg_desc) + " at " + DateTime.Now;
-                                NotifyMessage("DroneWatcher", alertstring, 1);
+                                    string alertstring = group_desc + " " + sender_desc + " " + TranslateMsg(msg_desc) + " at " + DateTime.Now;
+                                    NotifyMessage("DroneWatcher", alertstring, 1);
+                                }
+                                CheckNoise(sender_desc);
                             }
-                            CheckNoise(sender_desc);
                         }
 
                     }

@@ -406,6 +406,8 @@ namespace DroneAlert.Services
             {
                 Log.Debug(logTag, "GetDroneList error {0}", er.Message.ToString());
                 _app.WriteError(er.Message.ToString(), "GetDroneList");
+                _bnotlist = false;
+                HardNotList();
             }
         }
 
@@ -870,8 +872,8 @@ namespace DroneAlert.Services
                 if (bssid && ssid)
                 {
                     //these are not drones but share DJI bssid
-                    if (newBSSID.Substring(0, 8) != "60:60:1f" && newSSID.Contains("spark")) { return "false"; }
-                    if (newBSSID.Substring(0, 8) != "60:60:1f" && newSSID.Contains("osmo")) { return "false"; }
+                    if (newBSSID.Substring(0, 8) != "60:60:1f" && newSSID.ToLower().Contains("spark")) { return "false"; }
+                    if (newBSSID.Substring(0, 8) != "60:60:1f" && newSSID.ToLower().Contains("osmo")) { return "false"; }
 
                 }
                 else if (bssid && !ssid)

@@ -27,7 +27,6 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public class ServiceAttribute : Attribute
     {
-        public bool IsolatedProcess { get; set; }
         public bool Exported { get; set; }
         public string Name { get; set; }
     }

@@ -80,6 +80,8 @@ namespace Android.OS
         public class WakeLock : Java.Lang.Object
         {
             public void Acquire() { }
+
+            public void Release() { }
         }
     }
 
@@ -302,7 +304,7 @@ namespace Android.Telephony
     public enum CallState { Idle = 0, Ringing = 1, Offhook = 2 }
 
     [Flags]
-    public enum PhoneStateListenerFlags { CallState = 32 }
+    public enum PhoneStateListenerFlags { None = 0, CallState = 32 }
 
     public class PhoneStateListener : Java.Lang.Object
     {
