@@ -29,6 +29,7 @@ namespace Android.Driver
         public int Battery { get; set; } = 80;
         public Locations.Location LastLocation { get; private set; }
         public bool Quitting { get; private set; }
+        public int WakeLocksHeld;
 
         internal readonly object Gate = new object();
         readonly TextWriter output;

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Android.Content;
 using Android.Driver;
 
@@ -79,9 +80,9 @@ namespace Android.OS
 
         public class WakeLock : Java.Lang.Object
         {
-            public void Acquire() { }
+            public void Acquire() { Interlocked.Increment(ref Phone.Current.WakeLocksHeld); }
 
-            public void Release() { }
+            public void Release() { Interlocked.Decrement(ref Phone.Current.WakeLocksHeld); }
         }
     }
 

@@ -238,12 +238,14 @@ namespace DroneAlert.Tests
                 Thread.Sleep(12000);
                 Has(p.Phone.Screen(), "TextView scanText: Drone alerts off");
                 Assert.Equal(0, Count(p, "vibrate:", stopped) + Count(p, "sound:", stopped));
+                Assert.Equal(0, p.Phone.WakeLocksHeld);
 
                 Assert.Contains("--- dialog dialog_startservice", p.Run("menu Start detection"));
                 s = p.Run("tap btnStartService");
                 Has(s, "TextView scanText: Scanning for drones", "| Stop detection |");
                 Assert.True(p.WaitFor("    0: Drone1", 30, stopped), p.Phone.Screen());
                 Assert.True(p.App.mService);
+                Assert.Equal(1, p.Phone.WakeLocksHeld);
             }
         }
 
