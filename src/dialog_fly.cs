@@ -158,9 +158,10 @@ namespace DroneAlert {
                     bInFlight = new List<bool>();
                     mUnVerified = new List<string>();
 
-                    // "no registered drones" leaves the lists empty, so an empty adapter is bound
-                    // below.
-                    if (mDroneList == "no registered drones")
+                    // "no registered drones" and the replies that mean no usable list ("false" is
+                    // what WS_string answers on failure) leave the lists empty, so an empty
+                    // adapter is bound below.
+                    if (mDroneList == "no registered drones" || mDroneList == "error" || mDroneList == "waiting" || mDroneList == "no internet" || mDroneList == "false")
                     {
                         mItems.Clear();
                         mName.Clear();
@@ -195,10 +196,6 @@ namespace DroneAlert {
                                         sDisplayItem = sDisplayItem + " in flight";
                                     }
                                 }
-                                mName.Add(sSplit[0]);
-                                mPhone.Add(sSplit[1]);
-                                mMake.Add(sSplit[3]);
-                                mModel.Add(sSplit[4]);
                                 // The comparison is case-sensitive: only the exact text "true"
                                 // counts as flying. Anything else falls to the not-flying branch
                                 // and removes the suffix.
@@ -235,6 +232,10 @@ namespace DroneAlert {
                                 else
                                 {
                                     mItems.Add(sDisplayItem);
+                                    mName.Add(sSplit[0]);
+                                    mPhone.Add(sSplit[1]);
+                                    mMake.Add(sSplit[3]);
+                                    mModel.Add(sSplit[4]);
                                 }
                             }
                         }
@@ -249,8 +250,8 @@ namespace DroneAlert {
                     int iRow = 0;
                     foreach (string item in mItems)
                     {
-                        // This loop iterates a snapshot because it adds to mCheckedSSID.
-                        // Enumerating the live list while adding to it would throw.
+                        // This loop only restores check marks; the stored selections stay as
+                        // they are, one entry a drone.
                         foreach (var check in _app.mCheckedSSID.ToList())
                         {
                             // Stored selections have no suffix, so both the bare label and the
@@ -258,7 +259,6 @@ namespace DroneAlert {
                             if (check == item || check == item + " in flight")
                             {
                                 mListView.SetItemChecked(iRow, true);
-                                _app.mCheckedSSID.Add(item);
                             }
                         }
                         iRow = iRow + 1;
@@ -271,14 +271,14 @@ namespace DroneAlert {
                         dialog.Show(transaction, "create or join a group");
                         // The handler is attached after Show. The event is raised only from a
                         // button click, and that comes later on the UI thread.
-                        dialog.mOnUnVerifiedCompleted += (o, e) =>
+                        dialog.mOnUnVerifiedCompleted += async (o, e) =>
                         {
                             if (e == "cancel")
                             {
-                                // "cancel" asks the service to drop every unverified registration
-                                // for this device. The toast appears only when the reply is
-                                // exactly "success".
-                                string sRemove = RemoveUnVerified();
+                                // "cancel" asks the service, off the UI thread, to drop every
+                                // unverified registration for this device. The toast appears only
+                                // when the reply is exactly "success".
+                                string sRemove = await Task.Factory.StartNew(() => RemoveUnVerified());
                                 if (sRemove == "success")
                                 {
                                     Toast.MakeText(this.Activity, sRemove, ToastLength.Short).Show();
@@ -476,7 +476,7 @@ namespace DroneAlert {
             try
             {
                 int iRow = 0;
-                // Iterates a snapshot, since SetList below can add to mCheckedSSID while this loop
+                // Iterates a snapshot, since a removal below clears mCheckedSSID while this loop
                 // is running.
                 foreach (var row in _app.mCheckedSSID.ToList())
                 {
@@ -490,6 +490,13 @@ namespace DroneAlert {
                     if (sCheck == "success")
                     {
                         Toast.MakeText(this.Activity, "drone removed", ToastLength.Short).Show();
+                        // As after a recorded flight, the selection is cleared, so no removed
+                        // drone stays picked for the next flight.
+                        _app.mCheckedMake.Clear();
+                        _app.mCheckedModel.Clear();
+                        _app.mCheckedName.Clear();
+                        _app.mCheckedPhone.Clear();
+                        _app.mCheckedSSID.Clear();
                     }
                     else
                     {
@@ -634,9 +641,12 @@ namespace DroneAlert {
             try
             {
                 int iRow = 0;
-                foreach (var row in _app.mCheckedSSID)
+                // A snapshot, since a row tapped while a call is awaited changes mCheckedSSID.
+                foreach (var row in _app.mCheckedSSID.ToList())
                 {
-                    if (action == "start" || action == "stop")
+                    // A drone the list shows in flight is not started again, and one it shows
+                    // landed is not stopped again.
+                    if ((action == "start" && !mItems.Contains(row + " in flight")) || (action == "stop" && mItems.Contains(row + " in flight")))
                     {                       
                         await Task.Factory.StartNew(() =>
                         {
@@ -687,11 +697,11 @@ namespace DroneAlert {
                             _app.mFlight = true;
                         }
                     }
-                    else if(action == "start" && row.Contains("in flight"))
+                    else if(action == "start" && mItems.Contains(row + " in flight"))
                     {
                         Toast.MakeText(this.Activity, "drone is already in flight", ToastLength.Short).Show();
                     }
-                    else if(action == "stop" && !row.Contains("in flight"))
+                    else if(action == "stop" && !mItems.Contains(row + " in flight"))
                     {
                         Toast.MakeText(this.Activity, "drone flight is already stopped", ToastLength.Short).Show();
                     }
