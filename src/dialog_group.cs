@@ -127,6 +127,7 @@ namespace DroneAlert
             catch (System.Exception ex)
             {
                 string s = ex.Message;
+                Log.Debug("dialog_group", "OnCreateView error {0}", s);
                 return null;
             }
 
@@ -153,7 +154,7 @@ namespace DroneAlert
                 dialog_group_users_creator dialog = new dialog_group_users_creator();
                 Bundle args = new Bundle();
                 args.PutString("group", sItem);
-                args.PutString("membername", sItem);
+                args.PutString("membername", sMember);
                 dialog.Arguments = args;
                 dialog.Show(ft, sItem);
                 dialog.mOnGroupUsersCreatorComplete += DeleteGroup_mOnGroupComplete;
@@ -164,7 +165,7 @@ namespace DroneAlert
                 dialog_group_users_member dialog = new dialog_group_users_member();
                 Bundle args = new Bundle();
                 args.PutString("group", sItem);
-                args.PutString("member", sItem);
+                args.PutString("membername", sMember);
                 dialog.Arguments = args;
                 dialog.Show(ft, sItem);
                 dialog.mOnGroupUsersMemberComplete += LeaveGroup_mOnGroupComplete;
@@ -215,7 +216,7 @@ namespace DroneAlert
                 {
                     Toast.MakeText(Activity, GetString(Resource.String.groupexists), ToastLength.Short).Show();
                 }
-                else if (t == "error")
+                else if (t == "error" || t == "false")
                 {
                     Toast.MakeText(Activity, GetString(Resource.String.grouperror), ToastLength.Short).Show();
                 }
@@ -323,8 +324,8 @@ namespace DroneAlert
             }
         }
         /// <summary>
-        /// Rebuilds all three lists from a fresh GroupGet so positions stay aligned; unlike
-        /// OnCreateView it does not check for "false".
+        /// Rebuilds all three lists from a fresh GroupGet so positions stay aligned; as in
+        /// OnCreateView, "false" leaves them empty.
         /// </summary>
         private void UpdateList()
         {
@@ -333,7 +334,7 @@ namespace DroneAlert
                 string[] myParams = new string[] { "GroupGet", _app.mDeviceId };
                 var results = _app.WS_string(myParams);
                 thegrouplist = results.ToString();
-                var grplist = thegrouplist.Split('*');
+                var grplist = thegrouplist == "false" ? new string[0] : thegrouplist.Split('*');
                 mGroups = new List<TableItem>();
                 mMemberName = new List<string>();
                 // creator is a field reused across refreshes, so it is cleared in place.
