@@ -122,13 +122,13 @@ namespace DroneAlert
                     ssignal = GetString(Resource.String.visual);
                     if (model.ToLower().Contains("registered"))
                     {
-                        // Registered models carry extra fields after '*'; IndexOf finds the same
-                        // first '*' each time, so v, name and phone all start at that '*' rather
-                        // than past it, and a model without '*' throws here.
-                        var v = model.Substring(model.IndexOf("*"));
+                        // Registered models carry extra fields after '*': v starts past each '*'
+                        // in turn, so name is the field after the model and phone the one after
+                        // that, up to the next '*' or the end; a model without two '*' throws here.
+                        var v = model.Substring(model.IndexOf("*") + 1);
                         name = v.Substring(0, v.IndexOf("*"));
-                        v = v.Substring(v.IndexOf("*"));
-                        phone = v.Substring(0, v.IndexOf("*"));
+                        v = v.Substring(v.IndexOf("*") + 1);
+                        phone = v.Split('*')[0];
                         model = model.Substring(0, model.IndexOf("*"));
                         sText = GetString(Resource.String.droneinfodetection) + " " + ssid + "\n" + GetString(Resource.String.droneinfomodel) + model + "\nContact Name: " + name + "\nContact #: " + phone + "\n" + GetString(Resource.String.droneinfodistance) + GetString(Resource.String.visual);
                         
@@ -223,7 +223,7 @@ namespace DroneAlert
                         if (i.Make == make && mName == model && i.BSSID == bssid)
                         {
                             isignal = i.Signal;
-                            // A 999 reading keeps the previous text but still updates the bar.
+                            // A 999 reading keeps the previous text and bar.
                             if (isignal != 999)
                             {
                                 ssignal = CalcDistance(isignal);
@@ -243,11 +243,11 @@ namespace DroneAlert
                             Activity.RunOnUiThread(() =>
                             {
                                 droneinfo.Text = sText;
-                                if (isignal >= -25)
+                                if (isignal >= -25 && isignal != 999)
                                 {
                                     mSignalBar.Progress = 100;
                                 }
-                                else
+                                else if (isignal != 999)
                                 {
                                     mSignalBar.Progress = isignal + 125;
                                 }

@@ -78,6 +78,7 @@ namespace DroneAlert
             }
             catch (Exception ee)
             {
+                Android.Util.Log.Debug("dialog_history", "OnCreateView error {0}", ee.Message);
                 return null;
             }
         }

@@ -76,6 +76,7 @@ namespace DroneAlert
             }
             catch (Exception ee)
             {
+                Android.Util.Log.Debug("dialog_history_plus", "OnCreateView error {0}", ee.Message);
                 return null;
             }
         }

@@ -112,8 +112,8 @@ namespace DroneAlert
             switch (e.Position)
             {
                 case 0:
-                    // A new MediaPlayer is created on every tap and is never released here, so
-                    // sounds tapped quickly can overlap.
+                    // A new MediaPlayer is created on every tap and released when its sound
+                    // ends, so sounds tapped quickly can overlap.
                     mp = MediaPlayer.Create(Activity, Resource.Raw.alarm);
                     break;
                 case 1:
@@ -140,8 +140,9 @@ namespace DroneAlert
             //
             idiag_sound = e.Position;
             //
-            // the newstart the newly selected sound playing
+            // the newstart the newly selected sound playing; the player is released when it ends
             //
+            mp.Completion += (s, a) => mp.Release();
             mp.Start();
         }
         //

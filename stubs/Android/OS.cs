@@ -287,7 +287,9 @@ namespace Android.Media
 
         public static MediaPlayer Create(Context context, int resid) { return new MediaPlayer { name = Phone.Current.Res.Name("Raw", resid) }; }
 
-        public void Start() { if (name != null) Phone.Current.Print("sound: " + name); }
+        public event EventHandler Completion;
+
+        public void Start() { if (name != null) Phone.Current.Print("sound: " + name); Completion?.Invoke(this, EventArgs.Empty); }
 
         public void Reset() { }
 
