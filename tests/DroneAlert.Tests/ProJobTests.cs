@@ -40,6 +40,19 @@ namespace DroneAlert.Tests
             return condition();
         }
 
+        // A pro phone on a Server.exe of its own, which the test may stop: the app's calls then fail as with no internet.
+        static TestPhone OnOwnServer(out ServerHost host)
+        {
+            var shared = TestServer.Shared;
+            host = TestServer.Start();
+            try { return new TestPhone(pro: true); }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DW_WS_URL", shared.WsUrl);
+                Environment.SetEnvironmentVariable("DW_HUB_URL", shared.HubUrl);
+            }
+        }
+
         [Fact]
         public void FreePhoneGetsProToast()
         {
@@ -97,6 +110,19 @@ namespace DroneAlert.Tests
                 Expect(p, "toast: You left the group", "tap btnLeave");
                 Assert.Empty(Store.GroupsOfDevice(me));
                 Assert.Equal(-1, Row(p.Phone.Screen(), "listViewClear", theirs));
+            }
+
+            // The service gone (no internet): a create is no success, and the list keeps no rows it can't back.
+            using (var q = OnOwnServer(out var host))
+            {
+                string off = "Off" + NewId();
+                Assert.Equal("group created", host.Store.GroupCheck("create", off, "ann", q.App.mDeviceId, "pw"));
+                Assert.Equal(0, Row(q.Run("menu Groups"), "listViewClear", off));
+                host.Dispose();
+                Expect(q, "toast: Group error, please try again", "tap mButtonGroupCreate", "type mEditTextGroupEnterGroup New" + NewId(),
+                    "type mEditTextGroupEnterUser ann", "type mEditTextGroupEnterPwd pw", "tap mButtonGroupEnterOK");
+                Assert.DoesNotContain("toast: Group created", q.Phone.Lines);
+                Assert.Equal(-1, Row(q.Phone.Screen(), "listViewClear", off));
             }
         }
 
@@ -178,11 +204,40 @@ namespace DroneAlert.Tests
                     Expect(p, "toast: drone removed", "item lv_list 0", "tap bu_remove");
                     Assert.Equal("no registered drones", Store.RegisterDroneCheck(me));
                     Assert.True(Until(() => Row(p.Phone.Screen(), "lv_list", "") == -1), p.Phone.Screen());
+
+                    // An unverified drone listed before a verified one: a tap picks the row's own drone, once,
+                    // however often the list is read again.
+                    Register("5554444", "Swift");
+                    Register("5551234", "Inspire");
+                    Expect(p, "| registered drone verified", "sms 5551234 yes");
+                    Expect(p, "--- dialog dialog_UnVerified", "tap bu_fly_cancel", "menu Register drone");
+                    p.Do("tap bu_resend", "item lv_list 0");
+                    Assert.Equal("5551234", p.App.mCheckedPhone.Last());
+                    Register("5556666", "Mavic");
+                    int from = p.Mark;
+                    Expect(p, "toast: successfully recorded flight for drone Inspire   " + ssid, "tap bu_fly");
+                    Assert.True(Until(() => Row(p.Phone.Screen(), "lv_list", "Inspire   " + ssid + " in flight") == 0), p.Phone.Screen());
+                    Assert.Single(p.Phone.Lines.Skip(from), l => l == "toast: successfully recorded flight for drone Inspire   " + ssid);
                 }
                 finally
                 {
                     Store.RemoveDrone(me, label);
+                    Store.RemoveDrone(me, "Inspire   " + ssid);
+                    Store.RemoveUnverified(me);
                 }
+            }
+
+            // The service gone mid-way (no internet): the list read again shows no rows it can't back.
+            using (var q = OnOwnServer(out var host))
+            {
+                string qme = q.App.mDeviceId;
+                host.Store.RegisterDrone(new Store.Registration { Device = qme, Name = "Ann", Phone = "5551234", Ssid = "off", Make = "DJI", Model = "Hawk" });
+                host.Store.Verification("5551234", qme, "yes");
+                Expect(q, "Or pick the drones you are flying.", "menu Register drone");
+                Assert.Equal(0, Row(q.Phone.Screen(), "lv_list", "Hawk   off"));
+                host.Dispose();
+                Expect(q, "toast: failed to record flight for drone Hawk   off", "item lv_list 0", "tap bu_fly");
+                Assert.True(Until(() => Row(q.Phone.Screen(), "lv_list", "") == -1), q.Phone.Screen());
             }
         }
     }

@@ -13,7 +13,7 @@ namespace DroneAlert.Tests
 
         public static ServerHost Shared => shared.Value;
 
-        static ServerHost Start()
+        internal static ServerHost Start()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
