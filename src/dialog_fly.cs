@@ -250,8 +250,8 @@ namespace DroneAlert {
                     int iRow = 0;
                     foreach (string item in mItems)
                     {
-                        // This loop only restores check marks; the stored selections stay as
-                        // they are, one entry a drone.
+                        // This loop iterates a snapshot because it may add to mCheckedSSID,
+                        // which keeps one entry a drone.
                         foreach (var check in _app.mCheckedSSID.ToList())
                         {
                             // Stored selections have no suffix, so both the bare label and the
@@ -259,6 +259,7 @@ namespace DroneAlert {
                             if (check == item || check == item + " in flight")
                             {
                                 mListView.SetItemChecked(iRow, true);
+                                if (!_app.mCheckedSSID.Contains(item)) _app.mCheckedSSID.Add(item);
                             }
                         }
                         iRow = iRow + 1;
