@@ -1099,7 +1099,15 @@ namespace DroneAlert
         public void HandleWIFIChanged(object sender, AlertService.OnDetectionArgs e)
         {
             // HandleWIFIChanged
-            
+            // The service raises this on its scan thread: the list the adapter reads is rebuilt on the UI
+            // thread only, from a copy of the detections the service clears at its next scan.
+            if (Looper.MyLooper() != Looper.MainLooper)
+            {
+                var detections = new AlertService.OnDetectionArgs(e.Droneinfo.ToList());
+                RunOnUiThread(() => HandleWIFIChanged(sender, detections));
+                return;
+            }
+
             try
             {
                 Android.Util.Log.Debug(logTag, "WIFI changed");

@@ -51,6 +51,8 @@ namespace Android.OS
     public class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
+
+        public static Looper MyLooper() { return Phone.Current != null && Phone.Current.Ui.IsCurrent ? MainLooper : null; }
     }
 
     public class Handler : Java.Lang.Object { }

@@ -90,6 +90,19 @@ namespace DroneAlert.Tests
                     var hb = S.LastHeartbeat(p.App.mDeviceId);
                     Assert.NotNull(hb);
                     Assert.Equal("4.8.0", hb.Version);
+
+                    // a scan while the UI thread draws the list changes no row under it
+                    object before = null, after = null;
+                    bool scanned = false;
+                    p.Phone.Ui.Invoke(() =>
+                    {
+                        before = MainActivity._dronelist[0];
+                        int n = Alerts(p, "Phantom3-2001");
+                        scanned = Until(() => Alerts(p, "Phantom3-2001") >= n + 2);
+                        after = MainActivity._dronelist[0];
+                    });
+                    Assert.True(scanned, "no scans");
+                    Assert.Same(before, after);
                 }
             }
             finally { S.RemoveDrone(other, label); }
