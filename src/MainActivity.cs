@@ -69,6 +69,7 @@ namespace DroneAlert
 
         const int RequestLocationId = 0;
 
+        EventHandler<ServiceConnectedEventArgs> serviceConnected;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -198,19 +199,23 @@ namespace DroneAlert
                 }
 
                 // The handlers are attached only after the service reports it is connected,
-                // because DroneService is not available before then.
+                // because DroneService is not available before then. Each resume binds again, so
+                // the activity listens once and takes its handlers off before putting them on;
+                // OnDestroy removes them.
                 App.StartDroneService();
-                App.Current.DroneServiceConnected += (sender, e) =>
+                if (serviceConnected == null) App.Current.DroneServiceConnected += serviceConnected = (sender, e) =>
 
                 {    // Service Connected - Wire-up met Service stuf
                     Android.Util.Log.Debug(logTag, "ServiceConnected Event Raised");
 
 
-
+                    App.Current.DroneService.mService -= ServiceChanged;
                     App.Current.DroneService.mService += ServiceChanged;
 
+                    App.Current.DroneService.mDetection -= HandleWIFIChanged;
                     App.Current.DroneService.mDetection += HandleWIFIChanged;
 
+                    App.Current.DroneService.mOnLatLonComplete -= DroneService_mOnLatLonComplete;
                     App.Current.DroneService.mOnLatLonComplete += DroneService_mOnLatLonComplete;
                 };
 
@@ -382,6 +387,17 @@ namespace DroneAlert
                 Android.Util.Log.Debug(logTag, "App.Current.DroneService.ListChanged -= HandleWIFIChanged");
 
                 // Detach events 
+                App.Current.DroneServiceConnected -= serviceConnected;
+                try
+                {
+                    App.Current.DroneService.mService -= ServiceChanged;
+                    App.Current.DroneService.mDetection -= HandleWIFIChanged;
+                    App.Current.DroneService.mOnLatLonComplete -= DroneService_mOnLatLonComplete;
+                }
+                catch (Exception ex)
+                {
+                    Android.Util.Log.Debug(logTag, "OnDestroy detach error {0}", ex.Message);
+                }
                 Android.Util.Log.Debug(logTag, "App.UnBindDroneService();");
                 App.UnBindDroneService();
 

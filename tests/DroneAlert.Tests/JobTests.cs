@@ -1,6 +1,7 @@
 // The jobs of DESIGN.md (1 to 11 and 16), one test each, on a free phone through the driver as a user would.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.Content;
@@ -24,6 +25,8 @@ namespace DroneAlert.Tests
         static void Saw(TestPhone p, string text, int from) => Assert.True(p.WaitFor(text, 5, from), Lines(p));
 
         static int Count(TestPhone p, string text, int from) => p.Phone.Lines.Skip(from).Count(l => l.Contains(text));
+
+        static int Logged(TestPhone p, string text) => File.ReadAllLines(Path.Combine(p.Folder, "logcat.txt")).Count(l => l.Contains(text));
 
         static bool Until(Func<bool> ok, double seconds = 30)
         {
@@ -103,6 +106,14 @@ namespace DroneAlert.Tests
                     });
                     Assert.True(scanned, "no scans");
                     Assert.Same(before, after);
+
+                    // left with Back and opened again from the ongoing notification: each scan is handled once
+                    p.Phone.Ui.Invoke(() => { var a = p.Phone.CurrentActivity; a.Finish(); a.StartActivity(typeof(SplashActivity)); });
+                    p.Phone.Settle();
+                    int loops = Logged(p, "ThreadPool Loop"), handled = Logged(p, "WIFI changed");
+                    Assert.True(Until(() => Logged(p, "ThreadPool Loop") >= loops + 2), "no scans");
+                    loops = Logged(p, "ThreadPool Loop") - loops;
+                    Assert.True(Logged(p, "WIFI changed") - handled <= loops + 1, Logged(p, "WIFI changed") - handled + " handled, " + loops + " scans");
                 }
             }
             finally { S.RemoveDrone(other, label); }
