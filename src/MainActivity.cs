@@ -139,9 +139,9 @@ namespace DroneAlert
                 };
 
                 // Check Location Permissions
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.N)
+                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.M)
                 {
-                    // Runtime permissions are checked only from Android N up. Missing
+                    // Runtime permissions are checked only from Android M (API 23) up. Missing
                     // fine-location or phone-state access both lead to a request.
                     if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != (int)global::Android.Content.PM.Permission.Granted || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != (int)global::Android.Content.PM.Permission.Granted)
                     {
@@ -274,7 +274,7 @@ namespace DroneAlert
                 }
 
                 // Check Location Permissions
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.N)
+                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.M)
                 {
                     // Without fine location, the list is replaced by a single prompt row.
                     // DroneInfo_dialog recognizes that row and opens the permissions dialog.

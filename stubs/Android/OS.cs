@@ -9,7 +9,7 @@ using Android.Driver;
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { N = 24, O = 26, OMr1 = 27 }
+    public enum BuildVersionCodes { M = 23, N = 24, O = 26, OMr1 = 27 }
 
     public static class Build
     {
