@@ -290,10 +290,10 @@ namespace DroneAlert
                 return Convert.ToBase64String(toEncryptArray, 0, toEncryptArray.Length);
 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-
-                return ex.Message;
+                // no ciphertext: the caller's own catch sees the failure, nothing is sent
+                throw;
             }
         }
 

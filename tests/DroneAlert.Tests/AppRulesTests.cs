@@ -121,6 +121,8 @@ namespace DroneAlert.Tests
                     Assert.NotEqual(text, enc);
                     Assert.Equal(text, Decrypt(p.App.hash, enc));
                 }
+                // a failure is no ciphertext to send
+                Assert.Throws<ArgumentNullException>(() => p.App.EncryptString(null));
             }
         }
 
