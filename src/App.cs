@@ -95,6 +95,8 @@ namespace DroneAlert
                     
                 });
                  t1.Start();
+                 // the catch below never sees what throws inside the task
+                 t1.ContinueWith(t => Android.Util.Log.Debug("App", "StartDroneService error {0}", t.Exception.InnerException.Message), TaskContinuationOptions.OnlyOnFaulted);
 
             }
             catch (System.Exception ex)

@@ -568,7 +568,7 @@ namespace DroneAlert
                 stackBuilder.AddNextIntent(resultIntent);
 
                 // Get the PendingIntent containing the entire back stack
-                PendingIntent resultPendingIntent = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.OneShot);
+                PendingIntent resultPendingIntent = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
 
 
 

@@ -1164,6 +1164,7 @@ namespace DroneAlert
                 {
                     if (!_app.mService)
                     {
+                        bDrones = false;
                         _dronelist.Add(new MainDroneEntry { Id = 0, BSSID = "none", SSID = "none", Make = "none", ModelName = "none", Signal = 0, DisplayName = GetString(Resource.String.noScan) });
                     }
                     else
@@ -1213,7 +1214,7 @@ namespace DroneAlert
                                 // Drone1, Camera2.
                                 if (_app.mAppVersion == "free")
                                 {
-                                    if (item.SSID.Substring(0, 3).ToLower() == "cgo")
+                                    if (item.SSID.ToLower().StartsWith("cgo"))
                                     {
                                         camid++;
                                         display_string = GetString(Resource.String.informationCamera) + camid;

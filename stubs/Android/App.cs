@@ -250,7 +250,7 @@ namespace Android.App
     public enum NotificationVisibility { Public = 1 }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 1073741824 }
+    public enum PendingIntentFlags { UpdateCurrent = 134217728, OneShot = 1073741824 }
 
     public class PendingIntent : Java.Lang.Object
     {
