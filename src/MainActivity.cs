@@ -1036,8 +1036,9 @@ namespace DroneAlert
                 {
                     try  // mute or unmute
                     {
-                        // _selectedPos is the row tapped in DroneInfo_dialog.
-                        string ssid = _dronelist[_selectedPos].SSID;
+                        // The SSID the dialog was opened with: the list is rebuilt every scan, so the
+                        // tapped row may hold another drone by now.
+                        string ssid = ((dialog_droneInfo)sender).Arguments.GetString("ssid");
                         bool bmute = true;
 
                         // Mute works as a toggle. If the SSID is already in muteList it is
@@ -1074,7 +1075,7 @@ namespace DroneAlert
                 {
                     try  // add to ignore
                     {
-                        string ssid = _dronelist[_selectedPos].SSID;
+                        string ssid = ((dialog_droneInfo)sender).Arguments.GetString("ssid");
                         Android.Util.Log.Debug(logTag, ("Start ignoring " + ssid));
                         DroneWatcherApp.ignoreList.Add(ssid);
 

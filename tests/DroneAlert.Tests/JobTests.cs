@@ -153,6 +153,14 @@ namespace DroneAlert.Tests
                 Assert.Equal("Phantom3-3001*", Pref(p, "ignoreString"));
                 Assert.True(p.WaitFor("    0: No drones nearby"), p.Phone.Screen());
                 Assert.DoesNotContain("Drone1", p.Phone.Screen());
+
+                // the tapped drone leaves while its details are open: Ignore still means that drone
+                p.Do("wifi HawkX-3002 ab:cd:ef:30:00:02 -50", "wifi Phantom3-3003 60:60:1f:30:00:03 -45");
+                Assert.True(p.WaitFor("    1: Drone2"), p.Phone.Screen());
+                p.Do("item DroneInfoListView 0", "wifi - ab:cd:ef:30:00:02");
+                Assert.True(Until(() => !p.Phone.Screen().Contains("    1: Drone2")), p.Phone.Screen());
+                p.Do("tap mIgnoreDrone", "tap mExit");
+                Assert.Equal("Phantom3-3001*HawkX-3002*", Pref(p, "ignoreString"));
             }
         }
 
