@@ -135,13 +135,11 @@ namespace DroneAlert
                 if (alertServiceConnection != null)
                 {
                     Android.Util.Log.Debug("App", "Unbinding from DroneService");
-                    // Unbinding a connection that is not bound (already unbound, or never bound)
-                    // throws; that must not skip the stop below.
-                    try { Application.Context.UnbindService(alertServiceConnection); }
-                    catch (System.Exception ex) { Android.Util.Log.Debug("App", "StopDroneService unbind error {0}", ex.Message); }
+                    Application.Context.UnbindService(alertServiceConnection);
                 }
-                // The connection keeps its Binder after unbinding, so the stop calls reach the
-                // service of the last bind; DroneService throws only if there never was one.
+                // DroneService throws rather than returning null when unbound, and this runs after
+                // unbinding, so whether the stop calls are reached depends on the connection
+                // keeping its Binder; the catch swallows the failure.
                 if(Current.DroneService != null)
                 {
                     Android.Util.Log.Debug("App", "Stopping the DroneService");

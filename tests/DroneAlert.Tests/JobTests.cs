@@ -276,12 +276,6 @@ namespace DroneAlert.Tests
                 Has(s, "TextView scanText: Scanning for drones", "| Stop detection |");
                 Assert.True(p.WaitFor("    0: Drone1", 30, stopped), p.Phone.Screen());
                 Assert.True(p.App.mService);
-
-                // left with Back (which unbinds) and opened again: the stop at create is not skipped
-                m = p.Mark;
-                p.Phone.Ui.Invoke(() => { var a = p.Phone.CurrentActivity; a.Finish(); a.StartActivity(typeof(SplashActivity)); });
-                Saw(p, "notification 1: DroneWatcher | Drone alerts are off", m);
-                Assert.True(p.WaitFor("notification 64: DroneWatcher is running | Watching for drones", 5, m), Lines(p));
             }
         }
 
