@@ -292,7 +292,7 @@ namespace DroneAlert
             }
             catch (System.Exception)
             {
-                // no ciphertext: the caller's own catch sees the failure, nothing is sent
+                // no ciphertext: the failure goes to the caller, so nothing is sent
                 throw;
             }
         }
