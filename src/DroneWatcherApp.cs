@@ -290,10 +290,10 @@ namespace DroneAlert
                 return Convert.ToBase64String(toEncryptArray, 0, toEncryptArray.Length);
 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-
-                return ex.Message;
+                // no ciphertext: the failure goes to the caller, so nothing is sent
+                throw;
             }
         }
 
@@ -551,7 +551,7 @@ namespace DroneAlert
 
                 
 
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 24 && ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != Permission.Granted)
+                if ((int)Android.OS.Build.VERSION.SdkInt >= 23 && ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != Permission.Granted)
                 {
                     bPermission = false;
                 }
@@ -568,7 +568,7 @@ namespace DroneAlert
                 stackBuilder.AddNextIntent(resultIntent);
 
                 // Get the PendingIntent containing the entire back stack
-                PendingIntent resultPendingIntent = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.OneShot);
+                PendingIntent resultPendingIntent = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent);
 
 
 

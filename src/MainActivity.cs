@@ -69,6 +69,7 @@ namespace DroneAlert
 
         const int RequestLocationId = 0;
 
+        EventHandler<ServiceConnectedEventArgs> serviceConnected;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -138,9 +139,9 @@ namespace DroneAlert
                 };
 
                 // Check Location Permissions
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.N)
+                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.M)
                 {
-                    // Runtime permissions are checked only from Android N up. Missing
+                    // Runtime permissions are checked only from Android M (API 23) up. Missing
                     // fine-location or phone-state access both lead to a request.
                     if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != (int)global::Android.Content.PM.Permission.Granted || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != (int)global::Android.Content.PM.Permission.Granted)
                     {
@@ -198,19 +199,23 @@ namespace DroneAlert
                 }
 
                 // The handlers are attached only after the service reports it is connected,
-                // because DroneService is not available before then.
+                // because DroneService is not available before then. Each resume binds again, so
+                // the activity listens once and takes its handlers off before putting them on;
+                // OnDestroy removes them.
                 App.StartDroneService();
-                App.Current.DroneServiceConnected += (sender, e) =>
+                if (serviceConnected == null) App.Current.DroneServiceConnected += serviceConnected = (sender, e) =>
 
                 {    // Service Connected - Wire-up met Service stuf
                     Android.Util.Log.Debug(logTag, "ServiceConnected Event Raised");
 
 
-
+                    App.Current.DroneService.mService -= ServiceChanged;
                     App.Current.DroneService.mService += ServiceChanged;
 
+                    App.Current.DroneService.mDetection -= HandleWIFIChanged;
                     App.Current.DroneService.mDetection += HandleWIFIChanged;
 
+                    App.Current.DroneService.mOnLatLonComplete -= DroneService_mOnLatLonComplete;
                     App.Current.DroneService.mOnLatLonComplete += DroneService_mOnLatLonComplete;
                 };
 
@@ -269,7 +274,7 @@ namespace DroneAlert
                 }
 
                 // Check Location Permissions
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.N)
+                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.M)
                 {
                     // Without fine location, the list is replaced by a single prompt row.
                     // DroneInfo_dialog recognizes that row and opens the permissions dialog.
@@ -382,6 +387,17 @@ namespace DroneAlert
                 Android.Util.Log.Debug(logTag, "App.Current.DroneService.ListChanged -= HandleWIFIChanged");
 
                 // Detach events 
+                App.Current.DroneServiceConnected -= serviceConnected;
+                try
+                {
+                    App.Current.DroneService.mService -= ServiceChanged;
+                    App.Current.DroneService.mDetection -= HandleWIFIChanged;
+                    App.Current.DroneService.mOnLatLonComplete -= DroneService_mOnLatLonComplete;
+                }
+                catch (Exception ex)
+                {
+                    Android.Util.Log.Debug(logTag, "OnDestroy detach error {0}", ex.Message);
+                }
                 Android.Util.Log.Debug(logTag, "App.UnBindDroneService();");
                 App.UnBindDroneService();
 
@@ -1020,8 +1036,9 @@ namespace DroneAlert
                 {
                     try  // mute or unmute
                     {
-                        // _selectedPos is the row tapped in DroneInfo_dialog.
-                        string ssid = _dronelist[_selectedPos].SSID;
+                        // The SSID the dialog was opened with: the list is rebuilt every scan, so the
+                        // tapped row may hold another drone by now.
+                        string ssid = ((dialog_droneInfo)sender).Arguments.GetString("ssid");
                         bool bmute = true;
 
                         // Mute works as a toggle. If the SSID is already in muteList it is
@@ -1058,7 +1075,7 @@ namespace DroneAlert
                 {
                     try  // add to ignore
                     {
-                        string ssid = _dronelist[_selectedPos].SSID;
+                        string ssid = ((dialog_droneInfo)sender).Arguments.GetString("ssid");
                         Android.Util.Log.Debug(logTag, ("Start ignoring " + ssid));
                         DroneWatcherApp.ignoreList.Add(ssid);
 
@@ -1099,7 +1116,15 @@ namespace DroneAlert
         public void HandleWIFIChanged(object sender, AlertService.OnDetectionArgs e)
         {
             // HandleWIFIChanged
-            
+            // The service raises this on its scan thread: the list the adapter reads is rebuilt on the UI
+            // thread only, from a copy of the detections the service clears at its next scan.
+            if (Looper.MyLooper() != Looper.MainLooper)
+            {
+                var detections = new AlertService.OnDetectionArgs(e.Droneinfo.ToList());
+                RunOnUiThread(() => HandleWIFIChanged(sender, detections));
+                return;
+            }
+
             try
             {
                 Android.Util.Log.Debug(logTag, "WIFI changed");
@@ -1140,6 +1165,7 @@ namespace DroneAlert
                 {
                     if (!_app.mService)
                     {
+                        bDrones = false;
                         _dronelist.Add(new MainDroneEntry { Id = 0, BSSID = "none", SSID = "none", Make = "none", ModelName = "none", Signal = 0, DisplayName = GetString(Resource.String.noScan) });
                     }
                     else
@@ -1189,7 +1215,7 @@ namespace DroneAlert
                                 // Drone1, Camera2.
                                 if (_app.mAppVersion == "free")
                                 {
-                                    if (item.SSID.Substring(0, 3).ToLower() == "cgo")
+                                    if (item.SSID.ToLower().StartsWith("cgo"))
                                     {
                                         camid++;
                                         display_string = GetString(Resource.String.informationCamera) + camid;

@@ -10,7 +10,7 @@ using Android.Driver;
 
 namespace Android.OS
 {
-    public enum BuildVersionCodes { N = 24, O = 26, OMr1 = 27 }
+    public enum BuildVersionCodes { M = 23, N = 24, O = 26, OMr1 = 27 }
 
     public static class Build
     {
@@ -52,6 +52,8 @@ namespace Android.OS
     public class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
+
+        public static Looper MyLooper() { return Phone.Current != null && Phone.Current.Ui.IsCurrent ? MainLooper : null; }
     }
 
     public class Handler : Java.Lang.Object { }

@@ -1,6 +1,7 @@
 // The jobs of DESIGN.md (1 to 11 and 16), one test each, on a free phone through the driver as a user would.
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.Content;
@@ -24,6 +25,8 @@ namespace DroneAlert.Tests
         static void Saw(TestPhone p, string text, int from) => Assert.True(p.WaitFor(text, 5, from), Lines(p));
 
         static int Count(TestPhone p, string text, int from) => p.Phone.Lines.Skip(from).Count(l => l.Contains(text));
+
+        static int Logged(TestPhone p, string text) => File.ReadAllLines(Path.Combine(p.Folder, "logcat.txt")).Count(l => l.Contains(text));
 
         static bool Until(Func<bool> ok, double seconds = 30)
         {
@@ -90,6 +93,27 @@ namespace DroneAlert.Tests
                     var hb = S.LastHeartbeat(p.App.mDeviceId);
                     Assert.NotNull(hb);
                     Assert.Equal("4.8.0", hb.Version);
+
+                    // a scan while the UI thread draws the list changes no row under it
+                    object before = null, after = null;
+                    bool scanned = false;
+                    p.Phone.Ui.Invoke(() =>
+                    {
+                        before = MainActivity._dronelist[0];
+                        int n = Alerts(p, "Phantom3-2001");
+                        scanned = Until(() => Alerts(p, "Phantom3-2001") >= n + 2);
+                        after = MainActivity._dronelist[0];
+                    });
+                    Assert.True(scanned, "no scans");
+                    Assert.Same(before, after);
+
+                    // left with Back and opened again from the ongoing notification: each scan is handled once
+                    p.Phone.Ui.Invoke(() => { var a = p.Phone.CurrentActivity; a.Finish(); a.StartActivity(typeof(SplashActivity)); });
+                    p.Phone.Settle();
+                    int loops = Logged(p, "ThreadPool Loop"), handled = Logged(p, "WIFI changed");
+                    Assert.True(Until(() => Logged(p, "ThreadPool Loop") >= loops + 2), "no scans");
+                    loops = Logged(p, "ThreadPool Loop") - loops;
+                    Assert.True(Logged(p, "WIFI changed") - handled <= loops + 1, Logged(p, "WIFI changed") - handled + " handled, " + loops + " scans");
                 }
             }
             finally { S.RemoveDrone(other, label); }
@@ -129,6 +153,14 @@ namespace DroneAlert.Tests
                 Assert.Equal("Phantom3-3001*", Pref(p, "ignoreString"));
                 Assert.True(p.WaitFor("    0: No drones nearby"), p.Phone.Screen());
                 Assert.DoesNotContain("Drone1", p.Phone.Screen());
+
+                // the tapped drone leaves while its details are open: Ignore still means that drone
+                p.Do("wifi HawkX-3002 ab:cd:ef:30:00:02 -50", "wifi Phantom3-3003 60:60:1f:30:00:03 -45");
+                Assert.True(p.WaitFor("    1: Drone2"), p.Phone.Screen());
+                p.Do("item DroneInfoListView 0", "wifi - ab:cd:ef:30:00:02");
+                Assert.True(Until(() => !p.Phone.Screen().Contains("    1: Drone2")), p.Phone.Screen());
+                p.Do("tap mIgnoreDrone", "tap mExit");
+                Assert.Equal("Phantom3-3001*HawkX-3002*", Pref(p, "ignoreString"));
             }
         }
 
