@@ -135,11 +135,13 @@ namespace DroneAlert
                 if (alertServiceConnection != null)
                 {
                     Android.Util.Log.Debug("App", "Unbinding from DroneService");
-                    Application.Context.UnbindService(alertServiceConnection);
+                    // Unbinding a connection that is not bound (already unbound, or never bound)
+                    // throws; that must not skip the stop below.
+                    try { Application.Context.UnbindService(alertServiceConnection); }
+                    catch (System.Exception ex) { Android.Util.Log.Debug("App", "StopDroneService unbind error {0}", ex.Message); }
                 }
-                // DroneService throws rather than returning null when unbound, and this runs after
-                // unbinding, so whether the stop calls are reached depends on the connection
-                // keeping its Binder; the catch swallows the failure.
+                // The connection keeps its Binder after unbinding, so the stop calls reach the
+                // service of the last bind; DroneService throws only if there never was one.
                 if(Current.DroneService != null)
                 {
                     Android.Util.Log.Debug("App", "Stopping the DroneService");

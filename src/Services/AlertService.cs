@@ -177,6 +177,7 @@ namespace DroneAlert.Services
        
         private bool bThreadRunning = false;
         private Android.OS.PowerManager.WakeLock mWakeLock;
+        private CancellationTokenSource cts;
        
         private int batperc = 0;
      
@@ -570,6 +571,7 @@ namespace DroneAlert.Services
                     _player.Release();
                 }
                 mWakeLock?.Release();
+                cts?.Cancel();
                 telephonyManager.Listen(phoneStateListener, PhoneStateListenerFlags.None);
                
                 _app.mService = false;
@@ -736,7 +738,7 @@ namespace DroneAlert.Services
                     
                     dw_sql.iSetLists = 1;
                     
-                    var cts = new CancellationTokenSource();
+                    cts = new CancellationTokenSource();
                     
                     ThreadPool.QueueUserWorkItem(tok => 
                     {
@@ -775,7 +777,7 @@ namespace DroneAlert.Services
                             }
 
 
-                            if (_app.mService == false)
+                            if (_app.mService == false || wtok.IsCancellationRequested)
                                     {
                                         cts.Cancel();
                                         StopForeGroundService();

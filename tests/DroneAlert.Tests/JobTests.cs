@@ -278,6 +278,14 @@ namespace DroneAlert.Tests
                 Assert.True(p.WaitFor("    0: Drone1", 30, stopped), p.Phone.Screen());
                 Assert.True(p.App.mService);
                 Assert.Equal(1, p.Phone.WakeLocksHeld);
+
+                // left with Back (which unbinds) and opened again: the service is stopped and started, one scan loop on
+                m = p.Mark;
+                p.Phone.Ui.Invoke(() => { var a = p.Phone.CurrentActivity; a.Finish(); a.StartActivity(typeof(SplashActivity)); });
+                Saw(p, "notification 1: DroneWatcher | Drone alerts are off", m);
+                Assert.True(p.WaitFor("notification 64: DroneWatcher is running | Watching for drones", 5, m), Lines(p));
+                Thread.Sleep(15000);
+                Assert.InRange(Count(p, "vibrate:", m), 1, 4);
             }
         }
 
