@@ -551,7 +551,7 @@ namespace DroneAlert
 
                 
 
-                if ((int)Android.OS.Build.VERSION.SdkInt >= 23 && ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != Permission.Granted)
+                if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M && ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != Permission.Granted)
                 {
                     bPermission = false;
                 }

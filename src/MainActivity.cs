@@ -67,7 +67,7 @@ namespace DroneAlert
 
         LocationManager LocMgr = Application.Context.GetSystemService("location") as LocationManager;
 
-        const int RequestLocationId = 0;
+        internal const int RequestLocationId = 0;
 
         EventHandler<ServiceConnectedEventArgs> serviceConnected;
 
@@ -139,11 +139,11 @@ namespace DroneAlert
                 };
 
                 // Check Location Permissions
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.M)
+                if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
                 {
                     // Runtime permissions are checked only from Android M (API 23) up. Missing
                     // fine-location or phone-state access both lead to a request.
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != (int)global::Android.Content.PM.Permission.Granted || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != (int)global::Android.Content.PM.Permission.Granted)
+                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != global::Android.Content.PM.Permission.Granted || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != global::Android.Content.PM.Permission.Granted)
                     {
                         RequestAppPermissions();
                     }
@@ -274,11 +274,11 @@ namespace DroneAlert
                 }
 
                 // Check Location Permissions
-                if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.M)
+                if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
                 {
                     // Without fine location, the list is replaced by a single prompt row.
                     // DroneInfo_dialog recognizes that row and opens the permissions dialog.
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != (int)global::Android.Content.PM.Permission.Granted)
+                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != global::Android.Content.PM.Permission.Granted)
                     {
                         _dronelist.Clear();
                         _dronelist.Add(new MainDroneEntry { Id = 0, BSSID = "none", SSID = "none", Make = "none", ModelName = "none", Signal = 0, DisplayName = GetString(Resource.String.toaststartsessionwithlocation) });
@@ -1150,7 +1150,7 @@ namespace DroneAlert
                     }
                     else
                     {
-                        if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != (int)global::Android.Content.PM.Permission.Granted)
+                        if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.AccessFineLocation) != global::Android.Content.PM.Permission.Granted)
                         {
                             _dronelist.Add(new MainDroneEntry { Id = 0, BSSID = "none", SSID = "none", Make = "none", ModelName = "none", Signal = 0, DisplayName = GetString(Resource.String.toaststartsessionwithlocation) });
                         }
@@ -1493,7 +1493,7 @@ namespace DroneAlert
                     notificationManager = (NotificationManager)GetSystemService(NotificationService);
                     // Notifications need a channel from Android O up. The channel id set on the
                     // builder must match the one created here.
-                    if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.O)
+                    if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
                     {
                         notifybuilder.SetChannelId("com.dronewatcher.dronewatcher");
                         string name = "alert";
@@ -1615,7 +1615,7 @@ namespace DroneAlert
             {
                 // The phone-state rationale is shown before the location rationale. Both snackbars
                 // request the full _app.Permissions set.
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != (int)global::Android.Content.PM.Permission.Granted)
+                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.ReadPhoneState) != global::Android.Content.PM.Permission.Granted)
                 {
                     // Provide an additional rationale to the user if the permission was not granted
                     // and the user would benefit from additional context for the use of the permission.

@@ -47,8 +47,8 @@ namespace DroneAlert
         void mOK_Click(object sender, EventArgs e)
         {
             // The result comes back to the Activity's OnRequestPermissionsResult with request code
-            // 0, not to this fragment.
-            Android.Support.V4.App.ActivityCompat.RequestPermissions(Activity, _app.Permissions, 0);
+            // RequestLocationId, not to this fragment.
+            Android.Support.V4.App.ActivityCompat.RequestPermissions(Activity, _app.Permissions, MainActivity.RequestLocationId);
             Dismiss();
         }
     }

@@ -1079,7 +1079,7 @@ namespace DroneAlert.Services
                                     if (idelay == 9 && bDrone == true)
                                     {
                                         idelay = 5;
-                                        ReSetLocationService(SERVICE_RUNNING_NOTIFICATION_ID);
+                                        ReSetLocationService(10000);
                                     }
                                
 
@@ -1922,7 +1922,7 @@ namespace DroneAlert.Services
                     {
                         notifybuilder.SetSmallIcon(Resource.Drawable.icstat_alert_error);
                     }
-                    if ((int)Build.VERSION.SdkInt >= 26)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                     {
                         notifybuilder.SetChannelId("com.dronewatcher.dronewatcher.alert");
                    
