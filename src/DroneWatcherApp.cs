@@ -351,9 +351,8 @@ namespace DroneAlert
                 }
 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                var aa = ex.Message;
                 return "false";
             }
         }
@@ -397,9 +396,8 @@ namespace DroneAlert
                 }
 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                var aa = ex.Message;
                 return 0;
             }
         }
@@ -447,9 +445,8 @@ namespace DroneAlert
                 }
 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                var aa = ex.Message;
                 return false;
             }
         }

@@ -75,17 +75,11 @@ namespace DroneAlert
         {
             try
             {
-                Android.Content.Res.Resources res = Resources;
-                var locale = Resources.Configuration.Locale;
                 base.OnCreate(bundle);
 
                 Android.Util.Log.Debug(logTag, "OnCreate called, App is becoming Active");
 
                 Window.RequestFeature(WindowFeatures.NoTitle);
-
-                var metrics = Resources.DisplayMetrics;
-                var widthInDp = ConvertPixelsToDp(metrics.WidthPixels);
-                var heightInDp = ConvertPixelsToDp(metrics.HeightPixels);
 
                 _app = (DroneWatcherApp)Application.Context;
 
@@ -986,9 +980,8 @@ namespace DroneAlert
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.Message.ToString();
             }
         }
 

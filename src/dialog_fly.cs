@@ -476,7 +476,6 @@ namespace DroneAlert {
             string sCheck = "waiting";
             try
             {
-                int iRow = 0;
                 // Iterates a snapshot, since a removal below clears mCheckedSSID while this loop
                 // is running.
                 foreach (var row in _app.mCheckedSSID.ToList())
@@ -513,7 +512,6 @@ namespace DroneAlert {
                         mListText.Text = "No registered drones found.";
                     }                    
                     SetList("false");
-                    iRow = iRow + 1; //increment to controller the rows updated
                 }
 
             }
@@ -641,7 +639,6 @@ namespace DroneAlert {
 
             try
             {
-                int iRow = 0;
                 // A snapshot, since a row tapped while a call is awaited changes mCheckedSSID.
                 foreach (var row in _app.mCheckedSSID.ToList())
                 {
@@ -706,7 +703,6 @@ namespace DroneAlert {
                     {
                         Toast.MakeText(this.Activity, "drone flight is already stopped", ToastLength.Short).Show();
                     }
-                    iRow = iRow + 1; //increment to controller the rows updated
                 }               
 
                 // Only the last drone's reply is returned. With no selected drones this is
@@ -775,9 +771,8 @@ namespace DroneAlert {
                 Android.Telephony.SmsManager.Default.SendTextMessage(phone, null, sText, null, null);
                 return true;
             }
-            catch(Exception err)
+            catch(Exception)
             {
-                string sTest = err.Message;
                 return false;
             }           
         }

@@ -126,8 +126,7 @@ namespace DroneAlert
             }
             catch (System.Exception ex)
             {
-                string s = ex.Message;
-                Log.Debug("dialog_group", "OnCreateView error {0}", s);
+                Log.Debug("dialog_group", "OnCreateView error {0}", ex.Message);
                 return null;
             }
 
@@ -352,9 +351,8 @@ namespace DroneAlert
                 var ss = new MyGroupListAdapter(Activity, mGroups);
                 mListView.Adapter = ss;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string s = ex.Message;
             }
         }
 

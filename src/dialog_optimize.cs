@@ -45,10 +45,6 @@ namespace DroneAlert
             _chkStop = view.FindViewById<CheckBox>(Resource.Id.chkStop);
             mOptimize.Click += mOptimize_Click;
             mExit.Click += mExit_Click;
-            _chkStop.Click += (o, e) =>
-            {
-                bool chkit = _chkStop.Checked;
-            };
             return view;
         }
         public override void OnActivityCreated(Bundle savedInstanceState)

@@ -436,7 +436,6 @@ namespace DroneAlert.Services
                 notificationManager.Cancel(0);
 
                 WifiManager wifiManager = (WifiManager)GetSystemService(Context.WifiService);
-                WifiManager wifiMan = (WifiManager)GetSystemService(WifiService);
                 string macAddress = wifiManager.ConnectionInfo.MacAddress;
 
 
@@ -647,7 +646,6 @@ namespace DroneAlert.Services
             try
             {
                 Log.Debug(logTag, "CatchMainMessage {0}", e);
-                string message = e.Message;
                 if (e.Message == "start location service")
                 {
                     SetLocationService();
@@ -726,7 +724,6 @@ namespace DroneAlert.Services
                 }
 
                 WifiManager wifiManager = (WifiManager)GetSystemService(Context.WifiService);
-                WifiManager wifiMan = (WifiManager)GetSystemService (WifiService);
                
 
 
@@ -816,8 +813,7 @@ namespace DroneAlert.Services
                            
                                 wifiManager.StartScan();
 
-                            IList<ScanResult> ScanResult = wifiManager.ScanResults;
-                            int iCount = 0;
+                            IList<ScanResult> scanResults = wifiManager.ScanResults;
                             bool bNoise = false;
                             batperc = CheckBattery();
 
@@ -853,10 +849,8 @@ namespace DroneAlert.Services
                             }
                             DetectedDroneList.Clear();
 
-                            foreach (ScanResult  e in ScanResult)
+                            foreach (ScanResult result in scanResults)
                             {
-                                var result = e;
-                                var timestamp = result.Timestamp;
                                 
                                     if (_app.bCatchAll == true)
                                     {
@@ -867,7 +861,7 @@ namespace DroneAlert.Services
                                         string newver = _app.versionName;
                                         
 
-                                             dw_sql.WriteAll_SQL(result.Bssid, result.Ssid, e.Level.ToString(), mylat, mylon, mybearing, newver, myaccuracy);
+                                             dw_sql.WriteAll_SQL(result.Bssid, result.Ssid, result.Level.ToString(), mylat, mylon, mybearing, newver, myaccuracy);
                                         
                                     }
                                 
@@ -875,7 +869,7 @@ namespace DroneAlert.Services
                                 if (result.Ssid.Length > 3)
                                 {
                                    
-                                    dw_sql.signal = e.Level.ToString();
+                                    dw_sql.signal = result.Level.ToString();
                                     
                                     dw_sql.bearing = bearing.ToString();
                                     dw_sql.newSSID = result.Ssid;
@@ -893,7 +887,6 @@ namespace DroneAlert.Services
                                            
                                             if (!checkIgnoreList(result.Ssid))
                                             {
-                                                iCount++;
                                                 bAnyDrones = true;
 
                                             //need this object for the detected window
@@ -1112,7 +1105,7 @@ namespace DroneAlert.Services
                             }
                             mDetection(this, new OnDetectionArgs(DetectedDroneList));
 
-                            ScanResult.Clear();
+                            scanResults.Clear();
 
 
 
@@ -1138,9 +1131,6 @@ namespace DroneAlert.Services
             try
             {
                 Log.Debug(logTag, "CheckIfNotADrone_SQL");
-                DateTime dt = DateTime.Now;
-
-                DateTime myDate = DateTime.Now;
 
 
                 string found = "false";
@@ -1367,8 +1357,7 @@ namespace DroneAlert.Services
         {
             try
             {
-                ArrayList current = new System.Collections.ArrayList();
-                current = notList;
+                ArrayList current = notList;
                 
                 if (current.Count > 0)
                 {
@@ -1410,8 +1399,7 @@ namespace DroneAlert.Services
         {
             try
             {
-                ArrayList current = new System.Collections.ArrayList();
-                current = AppnotList;
+                ArrayList current = AppnotList;
 
                 if (current.Count > 0)
                 {

@@ -591,8 +591,6 @@ namespace DroneAlert.Services
                 bssid = false;
                 ssid = false;
                 bool bssidssidmatch = false;
-                int icount = 0;
-                int icount2 = 0;
                 // Throws when the BSSID is shorter than 8 characters; the catch below then reports
                 // the network as not a drone. For "60:60:1f:aa:bb:cc" the prefix is "60:60:1f".
                 string bssidPrefix = newBSSID.Substring(0, 8);
@@ -721,7 +719,6 @@ namespace DroneAlert.Services
 
 
 
-                            icount = icount + 1;
 
                         }
 
@@ -751,7 +748,6 @@ namespace DroneAlert.Services
                                 }
 
 
-                                icount2 = icount2 + 1;
 
                             }
                         }
