@@ -129,13 +129,13 @@ namespace DroneAlert.Services
 
         public class StateListener : PhoneStateListener
         {
-            private readonly AlertService _activity;
+            private readonly AlertService _service;
 
             private DroneWatcherApp _app = (DroneWatcherApp)Android.App.Application.Context;
 
-            public StateListener(AlertService activity)
+            public StateListener(AlertService service)
             {
-                _activity = activity;
+                _service = service;
             }
 
             public override void OnCallStateChanged(CallState state, string incomingNumber)
@@ -202,7 +202,7 @@ namespace DroneAlert.Services
         private bool bPro = false;
        
 
-        private DateTime dtStart = DateTime.Now.AddMinutes(-3);
+        private DateTime lastHeartBeat = DateTime.Now.AddMinutes(-3);
         private int iHeartBeat = 2;
        
        
@@ -333,12 +333,12 @@ namespace DroneAlert.Services
             Log.Info("LocationClient", "Now disconnected from client");
         }
 
-        public void OnConnectionFailed(Android.Gms.Common.ConnectionResult bundle)
+        public void OnConnectionFailed(Android.Gms.Common.ConnectionResult result)
         {
             Log.Info("LocationClient", "Connection failed, attempting to reach google play services");
         }
 
-        public void OnConnectionSuspended(int i)
+        public void OnConnectionSuspended(int cause)
         {
            
         }
@@ -368,7 +368,7 @@ namespace DroneAlert.Services
 
             }
         }
-        private async void ReSetLocationService(int iRate)
+        private async void ReSetLocationService(int intervalMs)
         {
 
             try
@@ -380,7 +380,7 @@ namespace DroneAlert.Services
                     await LocationServices.FusedLocationApi.RemoveLocationUpdates(apiClient, this);
 
 
-                    locRequest = LocationRequest.Create().SetPriority(LocationRequest.PriorityHighAccuracy).SetFastestInterval(500).SetInterval(iRate);
+                    locRequest = LocationRequest.Create().SetPriority(LocationRequest.PriorityHighAccuracy).SetFastestInterval(500).SetInterval(intervalMs);
                     Log.Debug("LocationRequest", "Request priority set to status code {0}, interval set to {1} ms", locRequest.Priority.ToString(), locRequest.Interval.ToString());
                     await LocationServices.FusedLocationApi.RequestLocationUpdates(apiClient, locRequest, this, Looper.MainLooper);
 
@@ -439,17 +439,17 @@ namespace DroneAlert.Services
                 string macAddress = wifiManager.ConnectionInfo.MacAddress;
 
 
-                string deviceinfo;
+                string serial;
                 string manufacturer;
 
-                deviceinfo = Android.OS.Build.Serial;
+                serial = Android.OS.Build.Serial;
                 manufacturer = Android.OS.Build.Manufacturer;
 
-                phoneid = deviceinfo + "_" + macAddress;
+                phoneid = serial + "_" + macAddress;
 
-                if (deviceinfo.Length > 10)
+                if (serial.Length > 10)
                 {
-                    if (deviceinfo.Substring(0, 10) == "0123456789")
+                    if (serial.Substring(0, 10) == "0123456789")
                     {
                         if (manufacturer == "MINIX")
                         {
@@ -461,7 +461,7 @@ namespace DroneAlert.Services
                         }
                     }
                 }
-                else if (deviceinfo.Length == 0)
+                else if (serial.Length == 0)
                 {
                     if (_app.mDeviceId == null || _app.mDeviceId == "28670b3d07506627_02:00:00:00:00:00")
                     {
@@ -753,9 +753,9 @@ namespace DroneAlert.Services
                                 
                             }
                                                                                  
-                            var intdate = DateTime.Now;                                            
+                            var now = DateTime.Now;                                            
 
-                            if (intdate.Hour == 0 && bDailyRefresh == false)
+                            if (now.Hour == 0 && bDailyRefresh == false)
                             {
                                 dw_sql.iSetLists = 1;
                                 bDailyRefresh = true;
@@ -763,8 +763,8 @@ namespace DroneAlert.Services
                             }
                             else
                             {
-                                intdate = DateTime.Now;
-                                if (intdate.Hour == 1)
+                                now = DateTime.Now;
+                                if (now.Hour == 1)
                                 {
                                     if (bDailyRefresh)
                                     {
@@ -950,7 +950,7 @@ namespace DroneAlert.Services
                                 lock (_GroupDrone)
                                 {
                                     int j = 0;
-                                    bool temp = false;
+                                    bool anyShown = false;
                                     foreach (DroneEntry drone  in _GroupDrone)
                                     {
                                         if (!checkIgnoreList(drone.SSID))
@@ -969,12 +969,12 @@ namespace DroneAlert.Services
                                                 }
 
                                                 bAnyDrones = true;
-                                                temp = true;
+                                                anyShown = true;
                                             }
                                         }
                                         j++;
                                     }
-                                    if (temp == false)
+                                    if (anyShown == false)
                                     {
                                         _GroupDroneDate.Clear();
                                         _GroupDrone.Clear();
@@ -985,8 +985,7 @@ namespace DroneAlert.Services
 
                             if(_RegisteredDrone != null)
                             {
-                                int j = 0;
-                                bool temp = false;
+                                bool anyShown = false;
                                 foreach (DroneEntry drone in new List<DroneEntry>(_RegisteredDrone))
                                 {
                                     if (!checkIgnoreList(drone.SSID))
@@ -1000,12 +999,11 @@ namespace DroneAlert.Services
                                             }
 
                                             bAnyDrones = true;
-                                            temp = true;
+                                            anyShown = true;
                                         
                                     }
-                                    j++;
                                 }
-                                if (temp == false)
+                                if (anyShown == false)
                                 {
                                     _RegisteredDrone.Clear();
                                     
@@ -1015,8 +1013,7 @@ namespace DroneAlert.Services
 
                             if (_RFDrone != null)
                             {
-                                int j = 0;
-                                bool temp = false;
+                                bool anyShown = false;
                                 foreach (DroneEntry drone in new List<DroneEntry>(_RFDrone))
                                 {                                                                               
                                     DetectedDroneList.Add(
@@ -1029,10 +1026,9 @@ namespace DroneAlert.Services
                                                Signal = 0
                                            });
                                     
-                                    j++;
-                                    temp = true;
+                                    anyShown = true;
                                 }
-                                if (temp == false)
+                                if (anyShown == false)
                                 {
                                     _RFDrone.Clear();
 
@@ -1081,7 +1077,7 @@ namespace DroneAlert.Services
 
 
                             //this is to let the web service know this device is still alive
-                            if (dtStart.AddMinutes(iHeartBeat) <= DateTime.Now)
+                            if (lastHeartBeat.AddMinutes(iHeartBeat) <= DateTime.Now)
                             {
 
                                 try
@@ -1093,7 +1089,7 @@ namespace DroneAlert.Services
                                     _app.WriteError(ex.Message, "RefreshWIFI_GetLocation");
                                 }
                                 WriteHeartBeat(_app.mDeviceId);
-                                dtStart = DateTime.Now;
+                                lastHeartBeat = DateTime.Now;
                             }
 
                             //reset variable
@@ -1638,12 +1634,12 @@ namespace DroneAlert.Services
                     string MyApp = _app.EncryptString(app);
                     string myid = _app.EncryptString(id);
                     string myver = _app.EncryptString(_app.versionName);
-                    string mya = _app.EncryptString(mylat);
-                    string myo = _app.EncryptString(mylon);
-                    string myx = _app.EncryptString(mybattery);
-                    string myaf = _app.EncryptString(myaccuracy);
+                    string encLat = _app.EncryptString(mylat);
+                    string encLon = _app.EncryptString(mylon);
+                    string encBattery = _app.EncryptString(mybattery);
+                    string encAccuracy = _app.EncryptString(myaccuracy);
 
-                    result = _app.WS_string(new string[] { "WriteHeartBeat", MyApp, myid, myver, mya, myo, myx, myaf }).ToString();
+                    result = _app.WS_string(new string[] { "WriteHeartBeat", MyApp, myid, myver, encLat, encLon, encBattery, encAccuracy }).ToString();
 
                     if (result == "true*")
                     {
@@ -1971,8 +1967,8 @@ namespace DroneAlert.Services
                 Intent batteryStatus = RegisterReceiver(null, ifilter);
                 int level = batteryStatus.GetIntExtra("level", -1);
                 int scale = batteryStatus.GetIntExtra("scale", -1);
-                double loPow = ((double)level * 100 / (double)scale);
-                return ((int)Math.Floor(loPow));
+                double batteryPercent = ((double)level * 100 / (double)scale);
+                return ((int)Math.Floor(batteryPercent));
             }
             catch (Exception ex)
             {
@@ -2018,47 +2014,47 @@ namespace DroneAlert.Services
                     int newsignal = 999;
                     string newloc = "";
                    
-                    #region magic
+                    #region decrypt
 
                     string msg = message;
 
-                    byte[] buff1 = System.Convert.FromBase64String(group);
-                    byte[] buff2 = System.Convert.FromBase64String(deviceid);
-                    byte[] buff3 = System.Convert.FromBase64String(message);
-                    byte[] buff4 = System.Convert.FromBase64String(sender);
+                    byte[] groupBytes = System.Convert.FromBase64String(group);
+                    byte[] deviceIdBytes = System.Convert.FromBase64String(deviceid);
+                    byte[] messageBytes = System.Convert.FromBase64String(message);
+                    byte[] senderBytes = System.Convert.FromBase64String(sender);
 
-                    byte[] descmsg;
-                    byte[] descgroup;
-                    byte[] descdeviceid;
-                    byte[] descsender;
+                    byte[] decryptedmsg;
+                    byte[] decryptedgroup;
+                    byte[] decrypteddeviceid;
+                    byte[] decryptedsender;
 
                         using (MD5CryptoServiceProvider MD5_HashProvider = new MD5CryptoServiceProvider())
                         {
                         byte[] _keyMD5 = MD5_HashProvider.ComputeHash(Encoding.UTF8.GetBytes(_app.hash));
 
-                        TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
+                        TripleDESCryptoServiceProvider tripleDes = new TripleDESCryptoServiceProvider();
 
-                        DES.Key = _keyMD5;
-                        DES.Mode = CipherMode.ECB;
-                        DES.Padding = PaddingMode.PKCS7;
+                        tripleDes.Key = _keyMD5;
+                        tripleDes.Mode = CipherMode.ECB;
+                        tripleDes.Padding = PaddingMode.PKCS7;
 
-                        using (TripleDESCryptoServiceProvider DESPayLoad = DES)
+                        using (TripleDESCryptoServiceProvider DESPayLoad = tripleDes)
                         {
                             ICryptoTransform DesPayLoadTransform = DESPayLoad.CreateDecryptor();
-                            descgroup = DesPayLoadTransform.TransformFinalBlock(buff1, 0, buff1.Length);
-                            descdeviceid = DesPayLoadTransform.TransformFinalBlock(buff2, 0, buff2.Length);
-                            descmsg = DesPayLoadTransform.TransformFinalBlock(buff3, 0, buff3.Length);
-                            descsender = DesPayLoadTransform.TransformFinalBlock(buff4, 0, buff4.Length);
+                            decryptedgroup = DesPayLoadTransform.TransformFinalBlock(groupBytes, 0, groupBytes.Length);
+                            decrypteddeviceid = DesPayLoadTransform.TransformFinalBlock(deviceIdBytes, 0, deviceIdBytes.Length);
+                            decryptedmsg = DesPayLoadTransform.TransformFinalBlock(messageBytes, 0, messageBytes.Length);
+                            decryptedsender = DesPayLoadTransform.TransformFinalBlock(senderBytes, 0, senderBytes.Length);
                         }
                         }
 
-                        string msg_desc = System.Text.Encoding.UTF8.GetString(descmsg);
-                        string group_desc = System.Text.Encoding.UTF8.GetString(descgroup);
-                        string deviceid_desc = System.Text.Encoding.UTF8.GetString(descdeviceid);
-                        string sender_desc = System.Text.Encoding.UTF8.GetString(descsender);
+                        string msg_decrypted = System.Text.Encoding.UTF8.GetString(decryptedmsg);
+                        string group_decrypted = System.Text.Encoding.UTF8.GetString(decryptedgroup);
+                        string deviceid_decrypted = System.Text.Encoding.UTF8.GetString(decrypteddeviceid);
+                        string sender_decrypted = System.Text.Encoding.UTF8.GetString(decryptedsender);
 
                         char k = Convert.ToChar(":");
-                        string[] words = msg_desc.Split(k);
+                        string[] words = msg_decrypted.Split(k);
                         msg = words[0];
                     if (msg != "registered")
                     {
@@ -2096,7 +2092,7 @@ namespace DroneAlert.Services
                             {
 
 
-                                if (msg == "detection" && deviceid_desc != _app.mDeviceId)
+                                if (msg == "detection" && deviceid_decrypted != _app.mDeviceId)
                                 {
 
                                     bool bNewSSIDFound = true;
@@ -2104,7 +2100,7 @@ namespace DroneAlert.Services
 
                                     foreach (DroneEntry drone in _GroupDrone)
                                     {
-                                        if(drone.SSID == sender_desc)
+                                        if(drone.SSID == sender_decrypted)
                                         {
                                             if(drone.ModelName == newssid){
 
@@ -2122,7 +2118,7 @@ namespace DroneAlert.Services
                                             _GroupDrone.Add(new DroneEntry
                                             {
                                                 BSSID = newloc,
-                                                SSID = sender_desc,
+                                                SSID = sender_decrypted,
                                                 Make = "Detection",
                                                 ModelName = newssid,
                                                 Signal = newsignal
@@ -2133,18 +2129,18 @@ namespace DroneAlert.Services
 
                                     chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
 
-                                    string string1 = msg_desc.Substring(msg_desc.IndexOf(":") + 1, msg_desc.Length - (msg_desc.IndexOf(":") + 1));
-                                    string1 = string1.Substring(0, string1.IndexOf(":"));
-                                        string alertstring = sender_desc + " " + GetString(Resource.String.AlertDetected) + " " + string1 + " " + DateTime.Now;
+                                    string detectedModel = msg_decrypted.Substring(msg_decrypted.IndexOf(":") + 1, msg_decrypted.Length - (msg_decrypted.IndexOf(":") + 1));
+                                    detectedModel = detectedModel.Substring(0, detectedModel.IndexOf(":"));
+                                        string alertstring = sender_decrypted + " " + GetString(Resource.String.AlertDetected) + " " + detectedModel + " " + DateTime.Now;
                                         NotifyMessage("DroneWatcher", alertstring, 1);
                                     
                                 }
-                                else if ( msg == "visual"  && deviceid_desc != _app.mDeviceId)
+                                else if ( msg == "visual"  && deviceid_decrypted != _app.mDeviceId)
                                 {
                                     _GroupDrone.Add(new DroneEntry
                                     {
-                                        BSSID = group_desc,
-                                        SSID = sender_desc,
+                                        BSSID = group_decrypted,
+                                        SSID = sender_decrypted,
                                         Make = "Visual",
                                         ModelName = newssid,
                                         Signal = 999
@@ -2153,7 +2149,7 @@ namespace DroneAlert.Services
                                 
                                     chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
 
-                                   string alertstring = group_desc + " " + sender_desc + " " + TranslateMsg(msg_desc) + " at " + DateTime.Now;
+                                   string alertstring = group_decrypted + " " + sender_decrypted + " " + TranslateMsg(msg_decrypted) + " at " + DateTime.Now;
                                     NotifyMessage("DroneWatcher", alertstring, 1);
                                 
                                 }
@@ -2172,10 +2168,10 @@ namespace DroneAlert.Services
                                 
                                      chatHubProxyService.Invoke("EncryptedGroupMessageReceived", group, sender, message, _app.mDeviceId);
 
-                                    string alertstring = group_desc + " " + sender_desc + " " + TranslateMsg(msg_desc) + " at " + DateTime.Now;
+                                    string alertstring = group_decrypted + " " + sender_decrypted + " " + TranslateMsg(msg_decrypted) + " at " + DateTime.Now;
                                     NotifyMessage("DroneWatcher", alertstring, 1);
                                 }
-                                CheckNoise(sender_desc);
+                                CheckNoise(sender_decrypted);
                             }
                         }
 
@@ -2197,10 +2193,10 @@ namespace DroneAlert.Services
                 mGroupSendDetection += async (object o, OnGroupsSendDetectionArgs e) =>
                 {
 
-                    byte[] buff1 = System.Text.Encoding.UTF8.GetBytes(e.Group);
-                    byte[] buff2 = System.Text.Encoding.UTF8.GetBytes(e.DeviceId);
-                    byte[] buff3 = System.Text.Encoding.UTF8.GetBytes(e.Message);
-                    byte[] buff4 = System.Text.Encoding.UTF8.GetBytes(e.Member);
+                    byte[] groupBytes = System.Text.Encoding.UTF8.GetBytes(e.Group);
+                    byte[] deviceIdBytes = System.Text.Encoding.UTF8.GetBytes(e.DeviceId);
+                    byte[] messageBytes = System.Text.Encoding.UTF8.GetBytes(e.Message);
+                    byte[] senderBytes = System.Text.Encoding.UTF8.GetBytes(e.Member);
 
                     byte[] transgroup;
                     byte[] transdeviceid;
@@ -2220,10 +2216,10 @@ namespace DroneAlert.Services
                         using (TripleDESCryptoServiceProvider tdesProvider = tdes)
                         {
                             ICryptoTransform tdesTransform = tdesProvider.CreateEncryptor();
-                            transgroup = tdesTransform.TransformFinalBlock(buff1, 0, buff1.Length);
-                            transdeviceid = tdesTransform.TransformFinalBlock(buff2, 0, buff2.Length);
-                            transmsg = tdesTransform.TransformFinalBlock(buff3, 0, buff3.Length);
-                            transsender = tdesTransform.TransformFinalBlock(buff4, 0, buff4.Length);
+                            transgroup = tdesTransform.TransformFinalBlock(groupBytes, 0, groupBytes.Length);
+                            transdeviceid = tdesTransform.TransformFinalBlock(deviceIdBytes, 0, deviceIdBytes.Length);
+                            transmsg = tdesTransform.TransformFinalBlock(messageBytes, 0, messageBytes.Length);
+                            transsender = tdesTransform.TransformFinalBlock(senderBytes, 0, senderBytes.Length);
                         }
                     }
 
