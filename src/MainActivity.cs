@@ -666,9 +666,9 @@ namespace DroneAlert
                     if (_app.mMapReady)
                     {
                         var transmap = FragmentManager.BeginTransaction();
-                        dialog_map mapview = new dialog_map();
-                        mapview.SetStyle(DialogFragmentStyle.Normal, Resource.Style.MyMaterialTheme2);
-                        mapview.Show(transmap, "map");
+                        dialog_map mapDialog = new dialog_map();
+                        mapDialog.SetStyle(DialogFragmentStyle.Normal, Resource.Style.MyMaterialTheme2);
+                        mapDialog.Show(transmap, "map");
                     }
                     else
                     {
@@ -1364,11 +1364,11 @@ namespace DroneAlert
                 if (_dronelist[0].DisplayName == GetString(Resource.String.toaststartsessionwithlocation))
                 {
                     var transperm = FragmentManager.BeginTransaction();
-                    dialog_permissions myprefs = new dialog_permissions();
+                    dialog_permissions permissionsDialog = new dialog_permissions();
                     Bundle argsperm = new Bundle();
-                    myprefs.Arguments = argsperm;
+                    permissionsDialog.Arguments = argsperm;
 
-                    myprefs.Show(transperm, "set permissions");
+                    permissionsDialog.Show(transperm, "set permissions");
                 }
                 else if (_dronelist[0].DisplayName != GetString(Resource.String.tapTurnOnLocation) && _dronelist[0].DisplayName != GetString(Resource.String.noScan) && _dronelist[0].DisplayName != GetString(Resource.String.noNearbyDrones))
                 {

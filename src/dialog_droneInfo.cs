@@ -206,23 +206,23 @@ namespace DroneAlert
                 bool isitthere = false;
                 try
                 {
-                    foreach (var i in e.Droneinfo)
+                    foreach (var drone in e.Droneinfo)
                     {
                         string mName;
                         // Strips the "*" suffix from registered model names so they compare equal
                         // to the model passed in Arguments.
-                        if (i.ModelName.ToLower().Contains("registered"))
+                        if (drone.ModelName.ToLower().Contains("registered"))
                         {
-                            mName = i.ModelName.Substring(0, i.ModelName.IndexOf("*"));
+                            mName = drone.ModelName.Substring(0, drone.ModelName.IndexOf("*"));
                         }
                         else
                         {
-                            mName = i.ModelName;
+                            mName = drone.ModelName;
                         }
                         // A drone is matched by make, model and BSSID together.
-                        if (i.Make == make && mName == model && i.BSSID == bssid)
+                        if (drone.Make == make && mName == model && drone.BSSID == bssid)
                         {
-                            isignal = i.Signal;
+                            isignal = drone.Signal;
                             // A 999 reading keeps the previous text and bar.
                             if (isignal != 999)
                             {

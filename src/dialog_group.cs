@@ -111,13 +111,13 @@ namespace DroneAlert
                 {
                     // The three lists are filled in step, so one click position indexes all of
                     // them.
-                    string id = mMemberName[e.Position].ToString();
+                    string memberName = mMemberName[e.Position].ToString();
 
                     string isCreator = creator[e.Position].ToString();
 
                     string sItem = mGroups[e.Position].Heading;
 
-                    MListView_ItemClick(sItem, id, isCreator);
+                    MListView_ItemClick(sItem, memberName, isCreator);
                 };
 
                 
@@ -191,7 +191,7 @@ namespace DroneAlert
             FragmentTransaction ft = FragmentManager.BeginTransaction();
             dialog_group_enter dialog = new dialog_group_enter();
             dialog.Show(ft, GetString(Resource.String.dronegroupmenuenter));
-            dialog.mOnJoinComplete += CreateGroup_mOnJoinComplete; ;
+            dialog.mOnJoinComplete += JoinGroup_mOnJoinComplete; ;
 
         }
         void LeaveGroup_mOnGroupComplete(object sender, MainActivity.OnGroupsSignalRArgs e)
@@ -234,7 +234,7 @@ namespace DroneAlert
             }
         }
 
-        void CreateGroup_mOnJoinComplete(object sender, OnGroupEnterEventArgs e)
+        void JoinGroup_mOnJoinComplete(object sender, OnGroupEnterEventArgs e)
         {
             try
             {
@@ -267,7 +267,7 @@ namespace DroneAlert
             }
             catch (System.Exception ex)
             {
-                Log.Debug("dialog_group", " CreateGroup_mOnJoinComplete error {0}",ex.Message);
+                Log.Debug("dialog_group", " JoinGroup_mOnJoinComplete error {0}",ex.Message);
             }
         }
 
@@ -282,7 +282,7 @@ namespace DroneAlert
                     dialog_group_enter dialog = new dialog_group_enter();
                     dialog.Show(ft, GetString(Resource.String.dronegroupmenuenter));
                     dialog.mOnCreateComplete += CreateGroup_mOnCreateComplete;
-                    dialog.mOnJoinComplete += CreateGroup_mOnJoinComplete;
+                    dialog.mOnJoinComplete += JoinGroup_mOnJoinComplete;
                 }
                 else if (e.Message == GetString(Resource.String.groupmemberleave))
                 {

@@ -42,7 +42,7 @@ namespace DroneAlert
 
 
 
-            mCancel.Click += mCancel_Clicke;
+            mCancel.Click += mCancel_Click;
             mOK.Click += mOK_Click;
 
             return view;
@@ -57,7 +57,7 @@ namespace DroneAlert
         }
         #endregion
         #region -----------Click events -----------
-        void mCancel_Clicke(object sender, EventArgs e)
+        void mCancel_Click(object sender, EventArgs e)
         {
             this.Dismiss();
         }

@@ -28,7 +28,7 @@ namespace DroneAlert
         TextView mTextView;
         string group;
         string membername;
-        string thegrouplist = "";
+        string thememberlist = "";
         //
         // global reference to app object
         //
@@ -69,8 +69,8 @@ namespace DroneAlert
                 var theparms = new string[] { "GroupUserGet", group };
                 // The server returns member names joined by '*'. Empty pieces, such as those from
                 // a leading or trailing '*', are skipped, so "a*b*" gives two rows.
-                thegrouplist = _app.WS_string(theparms).ToString();
-                var substrings = thegrouplist.Split('*');
+                thememberlist = _app.WS_string(theparms).ToString();
+                var substrings = thememberlist.Split('*');
                 mItems = new List<TableItem>();
                 foreach (string substr in substrings)
                 {

@@ -29,7 +29,7 @@ namespace DroneAlert
         TextView mTextView;
         string group;
         string membername;
-        string thegrouplist = "";
+        string thememberlist = "";
         //
         // global reference to app object
         //
@@ -65,10 +65,10 @@ namespace DroneAlert
                 // go get a list of memebers in this group
                 //
                 var theparms = new string[] { "GroupUserGet", group };
-                thegrouplist = _app.WS_string(theparms).ToString();
+                thememberlist = _app.WS_string(theparms).ToString();
                 // Parsed the same way as in the creator dialog: entries separated by '*', with
                 // empty pieces dropped.
-                var substrings = thegrouplist.Split('*');
+                var substrings = thememberlist.Split('*');
                 mItems = new List<string>();
                 foreach (string substr in substrings)
                 {

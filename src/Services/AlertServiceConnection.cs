@@ -34,14 +34,14 @@ namespace DroneAlert.Services
 			Log.Debug (logTag, "OnServiceConnected");
 			// A binder from another process is not an AlertServiceBinder, so the cast yields null
 			// and nothing is flagged, raised or refreshed.
-			var demoServiceBinder = service as AlertServiceBinder;
-			if (demoServiceBinder != null) {
-				binder = demoServiceBinder;
+			var alertServiceBinder = service as AlertServiceBinder;
+			if (alertServiceBinder != null) {
+				binder = alertServiceBinder;
 				binder.IsBound = true;
 				// Listeners get the raw IBinder, raised before RefreshWIFI so they see a bound
 				// binder first.
 				AlertServiceConnected(this, new ServiceConnectedEventArgs { Binder = service });
-				demoServiceBinder.Service.RefreshWIFI ();
+				alertServiceBinder.Service.RefreshWIFI ();
 			}
 		}
 

@@ -73,17 +73,17 @@ namespace DroneAlert.Services
                 Log.Debug(logTag, "GetDroneList");
                 ArrayList sList = new ArrayList();
 
-                string sTemp = "";
+                string reply = "";
 
                 string[] oParam = { "DroneListString", _app.mDeviceId, _app.versionName };
-                sTemp = _app.WS_string(oParam).ToString();
+                reply = _app.WS_string(oParam).ToString();
 
-                if (sTemp != "false")
+                if (reply != "false")
                 {
                     char[] delimiterChars = { '*' };
 
                     // Empty pieces from leading, trailing or doubled '*' are dropped.
-                    string[] words = sTemp.Split(delimiterChars);
+                    string[] words = reply.Split(delimiterChars);
 
                     sList.Clear();
 
@@ -372,16 +372,16 @@ namespace DroneAlert.Services
             {
                 Log.Debug(logTag, "GetDroneNotList");
                 ArrayList sList = new ArrayList();
-                string sTemp = "";
+                string reply = "";
 
                 string[] oParam = { "NotListString", _app.mDeviceId, _app.versionName };
-                sTemp = _app.WS_string(oParam).ToString();
+                reply = _app.WS_string(oParam).ToString();
 
-                if (sTemp != "false")
+                if (reply != "false")
                 {
                     char[] delimiterChars = { '*' };
 
-                    string[] words = sTemp.Split(delimiterChars);
+                    string[] words = reply.Split(delimiterChars);
 
                     sList.Clear();
 
@@ -575,8 +575,8 @@ namespace DroneAlert.Services
             }
         }
 
-        bool bssid = false;
-        bool ssid = false;
+        bool bssidMatch = false;
+        bool ssidMatch = false;
 
         /// <summary>
         /// Decides whether the current newSSID/newBSSID pair is a drone and sets bdronecheck,
@@ -588,8 +588,8 @@ namespace DroneAlert.Services
             try
             {
                 bool bnot = true;
-                bssid = false;
-                ssid = false;
+                bssidMatch = false;
+                ssidMatch = false;
                 bool bssidssidmatch = false;
                 // Throws when the BSSID is shorter than 8 characters; the catch below then reports
                 // the network as not a drone. For "60:60:1f:aa:bb:cc" the prefix is "60:60:1f".
@@ -692,7 +692,7 @@ namespace DroneAlert.Services
                                         {
                                             dronemodelname = values[2];
                                             dronemake = values[1];
-                                            bssid = true;
+                                            bssidMatch = true;
                                         }
 
                                         // An empty fragment is excluded because every string
@@ -709,7 +709,7 @@ namespace DroneAlert.Services
                                             {
                                                 dronemodelname = values[2];
                                                 dronemake = values[1];
-                                                ssid = true;
+                                                ssidMatch = true;
                                                 bssidssidmatch = true;
                                             }
                                         }
@@ -740,7 +740,7 @@ namespace DroneAlert.Services
                                             {
                                                 dronemodelname = values[2];
                                                 dronemake = values[1];
-                                                ssid = true;
+                                                ssidMatch = true;
                                             }
                                         }
                                     }
@@ -757,7 +757,7 @@ namespace DroneAlert.Services
 
                         // A combined prefix+SSID match on one row is accepted outright. Weaker or
                         // split matches are graded by DroneCheck_MODEL.
-                        if (bssid || ssid)
+                        if (bssidMatch || ssidMatch)
                         {
                             if (bssidssidmatch)
                             {
@@ -865,14 +865,14 @@ namespace DroneAlert.Services
             try
             {
                 // Prefix and SSID both matched, but on different rows.
-                if (bssid && ssid)
+                if (bssidMatch && ssidMatch)
                 {
                     //these are not drones but share DJI bssid
                     if (newBSSID.Substring(0, 8) != "60:60:1f" && newSSID.ToLower().Contains("spark")) { return "false"; }
                     if (newBSSID.Substring(0, 8) != "60:60:1f" && newSSID.ToLower().Contains("osmo")) { return "false"; }
 
                 }
-                else if (bssid && !ssid)
+                else if (bssidMatch && !ssidMatch)
                 {
                     // These prefixes on their own, without an SSID hit, are treated as not a
                     // drone.
@@ -886,7 +886,7 @@ namespace DroneAlert.Services
                         return "possible";
                     }
                 }
-                else if (!(bssid) && ssid)
+                else if (!(bssidMatch) && ssidMatch)
                 {
 
 
