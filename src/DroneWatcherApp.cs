@@ -301,7 +301,7 @@ namespace DroneAlert
         {
             try
             {
-                Android.Util.Log.Debug(logTag, "WriteHeartBeat");
+                Android.Util.Log.Debug(logTag, "WS_string");
 
                 var Settime = System.DateTime.Now;
                 var rtime = System.DateTime.Now;
@@ -361,7 +361,7 @@ namespace DroneAlert
         {
             try
             {
-                Android.Util.Log.Debug(logTag, "WriteHeartBeat");
+                Android.Util.Log.Debug(logTag, "WS_int");
 
                 var Settime = System.DateTime.Now;
                 var rtime = System.DateTime.Now;
@@ -406,7 +406,7 @@ namespace DroneAlert
         {
             try
             {
-                Android.Util.Log.Debug(logTag, "WriteHeartBeat");
+                Android.Util.Log.Debug(logTag, "WS_bool");
 
                 var Settime = System.DateTime.Now;
                 var rtime = System.DateTime.Now;
@@ -530,7 +530,7 @@ namespace DroneAlert
             }
             catch (System.Exception ex)
             {
-                Android.Util.Log.Debug(logTag, "WriteToSQL error {0}", ex.Message);
+                Android.Util.Log.Debug(logTag, "WriteError error {0}", ex.Message);
 
                 GC.Collect();
 
@@ -612,7 +612,7 @@ namespace DroneAlert
             }
             catch (System.Exception ex)
             {
-                Android.Util.Log.Debug(logTag, "VerifiedCheck error {0}", ex.Message);
+                Android.Util.Log.Debug(logTag, "OnGoingNotification error {0}", ex.Message);
                 return false;
             }
 
@@ -643,7 +643,7 @@ namespace DroneAlert
             }
             catch (System.Exception ex)
             {
-                Android.Util.Log.Debug(logTag, "VerifiedCheck error {0}", ex.Message);
+                Android.Util.Log.Debug(logTag, "VerificationBroadCastReceiver error {0}", ex.Message);
                
             }
 

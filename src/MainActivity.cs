@@ -335,7 +335,7 @@ namespace DroneAlert
             }
             catch (Exception ex)
             {
-                Android.Util.Log.Debug(logTag, "onCreate error {0}", ex.Message);
+                Android.Util.Log.Debug(logTag, "Init_Purchases error {0}", ex.Message);
                 _app.WriteError(ex.Message, "Init");
             }
         }
@@ -499,8 +499,8 @@ namespace DroneAlert
             }
             catch (Exception ex)
             {
-                Android.Util.Log.Debug(logTag, "UpgradeApp_mOnUpgradeComplete error {0}", ex.Message);
-                _app.WriteError(ex.Message, "UpgradeApp_mOnUpgradeComplete");
+                Android.Util.Log.Debug(logTag, "StartUpgrade error {0}", ex.Message);
+                _app.WriteError(ex.Message, "StartUpgrade");
             }
         }
 
@@ -1467,7 +1467,7 @@ namespace DroneAlert
         {
             try
             {
-                Android.Util.Log.Debug(logTag, "NotifyMessage");
+                Android.Util.Log.Debug(logTag, "MainNotifyMessage");
                 var alerter_intent = new Intent(PackageManager.GetLaunchIntentForPackage(PackageName));
                 // OneShot means the pending intent can be used only once. Each call builds a new
                 // one for the current notification.

@@ -583,7 +583,7 @@ namespace DroneAlert {
         {
             try
             {
-                Util.Log.Debug("dialog_register", "Registration_Check");
+                Util.Log.Debug("dialog_fly", "Check_Registration");
                 // Reset before each call so a stale "success" from an earlier registration cannot
                 // be read if this one throws.
                 mCheck = "wait";
@@ -610,7 +610,7 @@ namespace DroneAlert {
         {
             try
             {
-                Util.Log.Debug("dialog_fly", "Registration_Check");
+                Util.Log.Debug("dialog_fly", "CheckReg");
                 // Keeps "waiting" if the lambda throws before assigning.
                 string sCheck = "waiting";
 

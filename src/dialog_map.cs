@@ -48,7 +48,7 @@ namespace DroneAlert
             catch (Exception ex)
             {
                 // Failures are only logged, and the dialog still opens with just the exit button.
-                Log.Debug(logTag, "onCreate error {0}", ex.Message);
+                Log.Debug(logTag, "OnCreateView error {0}", ex.Message);
             }
             return view;
         }

@@ -532,14 +532,14 @@ namespace DroneAlert.Services
                 int queryResult = GoogleApiAvailability.Instance.IsGooglePlayServicesAvailable(this);
                 if (queryResult == ConnectionResult.Success)
                 {
-                    Log.Info("MainActivity", "Google Play Services is installed on this device.");
+                    Log.Info(logTag, "Google Play Services is installed on this device.");
                     return true;
                 }
 
                 if (GoogleApiAvailability.Instance.IsUserResolvableError(queryResult))
                 {
                     var errorString = GoogleApiAvailability.Instance.GetErrorString(queryResult);
-                    Log.Error("ManActivity", "There is a problem with Google Play Services on this device: {0} - {1}", queryResult, errorString);
+                    Log.Error(logTag, "There is a problem with Google Play Services on this device: {0} - {1}", queryResult, errorString);
                 }
 
                 return false;
@@ -1126,7 +1126,7 @@ namespace DroneAlert.Services
         {
             try
             {
-                Log.Debug(logTag, "CheckIfNotADrone_SQL");
+                Log.Debug(logTag, "DroneCheck_App");
 
 
                 string found = "false";
@@ -1295,8 +1295,8 @@ namespace DroneAlert.Services
             }
             catch (Exception ex)
             {
-                Log.Debug(logTag, "CompareSSID_SQL error {0}", ex.Message);
-                _app.WriteError(ex.Message, "CompareSSID_SQL");
+                Log.Debug(logTag, "CompareSSID error {0}", ex.Message);
+                _app.WriteError(ex.Message, "CompareSSID");
                 return false;
             }
 
@@ -1341,8 +1341,8 @@ namespace DroneAlert.Services
             }
             catch (Exception ex)
             {
-                Log.Debug(logTag, "CompareBSSID_SQL error {0}", ex.Message);
-                _app.WriteError(ex.Message, "CompareBSSID_SQL");
+                Log.Debug(logTag, "CompareBSSID error {0}", ex.Message);
+                _app.WriteError(ex.Message, "CompareBSSID");
                 return false;
             }
 
@@ -1382,8 +1382,8 @@ namespace DroneAlert.Services
             }
             catch (Exception ex)
             {
-                Log.Debug(logTag, "CompareNOT_SQL error {0}", ex.Message);
-                _app.WriteError(ex.Message, "CompareNOT_SQL");
+                Log.Debug(logTag, "CompareNOT error {0}", ex.Message);
+                _app.WriteError(ex.Message, "CompareNOT");
                 return false;
             }
 
@@ -1463,9 +1463,9 @@ namespace DroneAlert.Services
             }
             catch (Exception ex)
             {
-                Log.Debug(logTag, "checkStopList error {0}", ex.Message);
+                Log.Debug(logTag, "checkIgnoreList error {0}", ex.Message);
                 
-                _app.WriteError(ex.Message, "checkStopList");
+                _app.WriteError(ex.Message, "checkIgnoreList");
                 return false;
             }
 
@@ -1813,7 +1813,7 @@ namespace DroneAlert.Services
             }
             catch (Exception ex)
             {
-                Log.Debug(logTag, "RegisteredDrone error {0}", (ex.Message).ToString());
+                Log.Debug(logTag, "HeartBeatDetection error {0}", (ex.Message).ToString());
             }
         }
 

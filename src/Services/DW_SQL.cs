@@ -370,7 +370,7 @@ namespace DroneAlert.Services
         {
             try
             {
-                Log.Debug(logTag, "GetDroneNotList");
+                Log.Debug(logTag, "GetNotList");
                 ArrayList sList = new ArrayList();
                 string reply = "";
 
@@ -404,8 +404,8 @@ namespace DroneAlert.Services
             }
             catch (Exception er)
             {
-                Log.Debug(logTag, "GetDroneList error {0}", er.Message.ToString());
-                _app.WriteError(er.Message.ToString(), "GetDroneList");
+                Log.Debug(logTag, "GetNotList error {0}", er.Message.ToString());
+                _app.WriteError(er.Message.ToString(), "GetNotList");
                 _bnotlist = false;
                 HardNotList();
             }
@@ -827,8 +827,8 @@ namespace DroneAlert.Services
             }
             catch (Exception error)
             {
-                Log.Debug(logTag, "CompareNOT_SQL error {0}", error.Message);
-                _app.WriteError(error.Message, "CompareNOT_SQL");
+                Log.Debug(logTag, "compare error {0}", error.Message);
+                _app.WriteError(error.Message, "compare");
                 bdronecheck = false;
             }
         }
@@ -971,7 +971,7 @@ namespace DroneAlert.Services
         {
             try
             {
-                Log.Debug(logTag, "Write_SQL");
+                Log.Debug(logTag, "WriteAll_SQL");
 
                 string[] oParam = {"CatchAll",
                     _app.EncryptString(bssid),
@@ -988,7 +988,7 @@ namespace DroneAlert.Services
             }
             catch (Exception er)
             {
-                _app.WriteError(er.Message.ToString(), "Write_SQL");
+                _app.WriteError(er.Message.ToString(), "WriteAll_SQL");
                 return false;
             }
         }
