@@ -1,4 +1,4 @@
-// The faults of issue 5, each through the job it broke: ignoring the tapped row, the distance from the signal,
+// Faults that broke a job, each through that job: ignoring the tapped row, the distance from the signal,
 // the details when the drone leaves, the ignore list and device id kept over a restart, the phone-state prompt.
 using System;
 using System.Text.RegularExpressions;
