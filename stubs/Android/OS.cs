@@ -132,8 +132,6 @@ namespace Android.Util
 
     public class DisplayMetrics : Java.Lang.Object
     {
-        public int WidthPixels { get { return 1080; } }
-        public int HeightPixels { get { return 1920; } }
         public float Density { get { return 3.0f; } }
     }
 
